@@ -50,6 +50,12 @@ public class AudioBank : MonoBehaviour
 	public AudioClip sfxResultsBoxPopout;
 	public AudioClip sfxResultsFireworks;
 	public AudioClip sfxNewDiscoveryLight;
+	public AudioClip resultAppearBackgroundBanner;
+	public AudioClip resultsAppearRibbon;
+	public AudioClip resultAppearText;
+	public AudioClip resultObjectiveCompleted;
+	public AudioClip resultObjectiveFailed;
+	public AudioClip resultButtonAppear;
 
 	public AudioClip uiNegative;
 	public AudioClip uiUnlock;
@@ -59,6 +65,7 @@ public class AudioBank : MonoBehaviour
 	public AudioClip sfxTriviaCorrect;
 	public AudioClip sfxTriviaWrong;
 	public AudioClip sfxTriviaUnlockTreasure;
+	public AudioClip sfxSelectItemPanel;
 
 	public AudioClip sfxCustomizeChangeSuccess;
 	public AudioClip sfxCustomizeChangeLocked;

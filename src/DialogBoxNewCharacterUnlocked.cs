@@ -32,7 +32,7 @@ public class DialogBoxNewCharacterUnlocked : DialogBox {
 
 		if(gc != null) {
 			// With an unknown id no clip is picked, so the last one-shot gets a null clip.
-			if(gc.gender == GameCharacter.CharacterGender.MALE) {
+			if(gc.gender == Gender.MALE) {
 				voClip = AudioManager.Instance.getAudioBank().getRandomGeneralMale();
 			}else {
 				voClip = AudioManager.Instance.getAudioBank().getRandomGeneralFemale();

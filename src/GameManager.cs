@@ -664,7 +664,7 @@ public partial class GameManager : MonoBehaviour {
 		PickupPoint ptKey = pickUpPointList[c];
 		// Only ON_PICKUP_RANDOM points qualify, so fixed points such as the special passenger's
 		// are never handed out here.
-		if(ptKey.showCondition == PickupShowCondition.ON_PICKUP_RANDOM) {
+		if(ptKey.showCondition == PickupPoint.ShowCondition.ON_PICKUP_RANDOM) {
 			if(restrictToUnoccupied) {
 				if(getPickupPointOccupanyAmount(ptKey) <= 0 && ptKey != excludedPoint) {
 					return ptKey;
@@ -682,7 +682,7 @@ public partial class GameManager : MonoBehaviour {
 		do {
 			c = UnityEngine.Random.Range(0, pickUpPointList.Count);
 			ptKey = pickUpPointList[c];
-			if(ptKey.showCondition == PickupShowCondition.ON_PICKUP_RANDOM) {
+			if(ptKey.showCondition == PickupPoint.ShowCondition.ON_PICKUP_RANDOM) {
 				if(restrictToUnoccupied) {
 					if(getPickupPointOccupanyAmount(ptKey) <= 0 && ptKey != excludedPoint) {
 						return ptKey;
@@ -974,7 +974,7 @@ public partial class GameManager : MonoBehaviour {
 		//go through each passenger status node and update mood/seatHogDuration respectively
 		for(int a = 0; a < passengerStatusNode.Length; a++) {
 			if(a < player.passenger.Count) {
-				if(player.passenger[a].passengerType == PassengerType.REGULAR) {
+				if(player.passenger[a].passengerType == PassengerType.NORMAL) {
 					float mood = player.passenger[a].getHappiness();
 					passengerStatusNode[a].moodMeter.value = mood/100f;
 					// Mood bands: 61-100 happy, 21-60 neutral, 1-20 angry; a value of 0 or a
@@ -1087,7 +1087,7 @@ public partial class GameManager : MonoBehaviour {
 		vip.isFrozen = true;
 
 		if(playSfx) {
-			AudioManager.playOneShot(audioBank.sfxVipAppearance);
+			AudioManager.playOneShot(audioBank.sfxVipAppear);
 		}
 
 		yield return new WaitForSeconds(2);

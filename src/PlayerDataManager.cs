@@ -168,7 +168,7 @@ public class PlayerDataManager : MonoBehaviour
 			return false;
 		}
 
-		if (chestItem.itemType == ChestUnlockable.ItemType.AVATAR)
+		if (chestItem.itemType == ChestUnlockable.ItemType.AVATAR_SKIN)
 		{
 			if (chestItem.itemId < securePlayerData.itemUnlockAvatar.Length) {
 				if (securePlayerData.itemUnlockAvatar[chestItem.itemId] == false) {

@@ -108,7 +108,7 @@ public class TriviaPanel : MonoBehaviour
 
         if ( pChar != null ) {
 
-            if ( (PassengerGender) pChar.gender == PassengerGender.MALE ) {
+            if ( (Gender) pChar.gender == Gender.MALE ) {
                 voClip = AudioManager.Instance.getAudioBank().getRandomGeneralMale ();
             }
             else {
@@ -237,7 +237,7 @@ public class TriviaPanel : MonoBehaviour
 
         // Count the total keys required to open all the pieces.
         var totalKeysNeededToUnlockItems = 0;
-        // Only AVATAR and CARRIAGE_SKIN items count here. Ids beyond the unlock arrays are skipped
+        // Only AVATAR_SKIN and CARRIAGE_SKIN items count here. Ids beyond the unlock arrays are skipped
         // rather than indexed.
         for (int i = 0; i < GameConfig.chestUnlockableItems.Count; i++)
         {
@@ -245,7 +245,7 @@ public class TriviaPanel : MonoBehaviour
             ChestUnlockable cu = GameConfig.chestUnlockableItems [ i ];
 
 
-            if ( cu.itemType == ChestUnlockable.ItemType.AVATAR)
+            if ( cu.itemType == ChestUnlockable.ItemType.AVATAR_SKIN)
             {
                 if (cu.itemId < this.pdm.securePlayerData.itemUnlockAvatar.Length)
                 {
@@ -434,7 +434,7 @@ public class TriviaPanel : MonoBehaviour
 
                 // Show dialog
                 string dialogText = string.Empty;
-                if ( this.chestItem.itemType == ChestUnlockable.ItemType.AVATAR)
+                if ( this.chestItem.itemType == ChestUnlockable.ItemType.AVATAR_SKIN)
                 {
                     dialogText = "You have obtained a new Avatar!";
                 }

@@ -1,0 +1,5 @@
+public enum AppAccessArea {
+	NONE,
+	MENU,
+	GAME
+}

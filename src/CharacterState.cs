@@ -1,0 +1,6 @@
+// Member names are played as Animator state names (MovableCharacter.playAnimation).
+public enum CharacterState {
+	Idle,
+	Move,
+	StandingMove
+}

@@ -1,0 +1,8 @@
+public enum TutorialExitCondition {
+	NULL,
+	TAP,
+	GESTURE_SWIPE_UP,
+	GESTURE_SWIPE_DOWN,
+	GESTURE_SWIPE_LEFT,
+	GESTURE_SWIPE_RIGHT
+}

@@ -1,0 +1,6 @@
+public enum UpgradeStat {
+	COMFORT,
+	CAPACITY,
+	STAMINA,
+	SERVICE
+}

@@ -1,0 +1,1 @@
+public delegate void onDialogButtonClick(int buttonIndex, string buttonText);
