@@ -38,7 +38,7 @@ public class HorizontalScrollSnap : MonoBehaviour
 
 		m_Positions = new List<Vector3>();
 
-		currentScreenIndex = StartingScreen;
+		currentScreenIndex = StartingScreen - 1;
 
 		if (Screens > 0)
 		{

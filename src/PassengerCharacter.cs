@@ -192,6 +192,7 @@ public class PassengerCharacter : MonoBehaviour {
     public void stopPolyNavMeshMove()
     {
         navAgent.Stop();
+        StopAllCoroutines();
     }
 
     public void OnDestinationReached(bool isArrived)

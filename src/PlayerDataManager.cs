@@ -82,10 +82,10 @@ public class PlayerDataManager : MonoBehaviour
     public void savePlayerData()
     {
         DataManager.Save<PlayerData>("playerData", playerData);
-		DataManager.ForceSaveData();
        if(securePlayerData != null) {
 				securePlayerData.save();
 		}
+		DataManager.ForceSaveData();
     }
 
     public PlayerData getPlayerData()

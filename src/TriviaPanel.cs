@@ -180,9 +180,26 @@ public class TriviaPanel : MonoBehaviour
         seq.Play();
 
 
-        // Nothing further happens after this wait, and isOptionsPanelLocked is not cleared here.
-        yield return new WaitForSeconds(11.0f);
-        yield break;
+        // After the reveal the result shows; a right answer marks the trivia done and flies a key to
+        // the key panel, then tries the chest. A wrong one unlocks the remaining answers.
+        yield return new WaitForSeconds(duration * 2);
+        bool isCorrect = option == this.correctAnswer;
+        if (isCorrect)
+        {
+            this.pdm.securePlayerData.triviaCompleted [ this.focalCharacterId ] = true;
+            this.pdm.securePlayerData.keysObtained = (int)this.pdm.securePlayerData.keysObtained + 1;
+        }
+        answerButtonsGroup.gameObject.SetActive (false);
+        (isCorrect ? resultGroupCorrect : resultGroupIncorrect).gameObject.SetActive (true);
+        yield return new WaitForSeconds(1.5f);
+        if (!isCorrect)
+        {
+            onResultsFadeOutIncorrectComplete ();
+            yield break;
+        }
+        this.triviaIconDuplicate = createTriviaKeyIcon ();
+        onResultsFadeOutCorrectComplete ();
+        this.triviaIconDuplicate.transform.DOMove (keyAmountPanelRectTransform.position, duration).OnComplete (onTriviaKeyIconAnimateComplete);
 
     }
 
@@ -458,7 +475,8 @@ public class TriviaPanel : MonoBehaviour
                     , onDialogClose);
 
 
-                this.pdm.googleAnalytics.LogEvent ("Trivia", "Item Unlocked", this.chestItem.itemType.ToString(), this.chestItem.itemId );
+                if (this.pdm.googleAnalytics != null)
+                    this.pdm.googleAnalytics.LogEvent ("Trivia", "Item Unlocked", this.chestItem.itemType.ToString(), this.chestItem.itemId );
 
                 // Keys are taken only after a successful unlock. Surplus carries over: with 7 keys
                 // and a cost of 5, 2 remain.

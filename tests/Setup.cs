@@ -21,6 +21,12 @@ public abstract class GameTest : IDisposable {
 		if (File.Exists(prefsFile)) File.Delete(prefsFile);
 	}
 
+	// A restart: the engine drops everything and the prefs are read again from the same file.
+	protected void Restart() {
+		Engine.Reset();
+		PlayerPrefs.FilePath = prefsFile;
+	}
+
 	// Runs frames until the given game time (scaled) is reached.
 	protected static void RunUntil(float time) {
 		while (Time.time < time - 1e-4f) Engine.RunFrame();

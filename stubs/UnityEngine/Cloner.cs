@@ -26,7 +26,7 @@ namespace UnityEngine {
 					if (f.IsInitOnly || f.IsNotSerialized) continue;
 					if (IsEngineType(t)) { list.Add(f); continue; }
 					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					if (typeof(Delegate).IsAssignableFrom(f.FieldType) || (f.FieldType.IsArray && f.FieldType.GetArrayRank() > 1)) continue;
 					list.Add(f);
 				}
 			}

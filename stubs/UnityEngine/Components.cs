@@ -102,7 +102,9 @@ namespace UnityEngine {
 		public void Pause() { isPlaying = false; }
 		public void UnPause() { isPlaying = clip != null; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) played.Add(c); }
+		// The volume scale of the last one-shot.
+		public float oneShotVolume;
+		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) { played.Add(c); oneShotVolume = volumeScale; } }
 	}
 
 	public class Animator : Behaviour {
