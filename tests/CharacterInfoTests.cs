@@ -36,8 +36,12 @@ public class CharacterInfoTests : GameTest {
 		return b;
 	}
 
-	MenuScene LoadStageMenu() {
+	// The save has character 4 unlocked, 5 locked.
+	public CharacterInfoTests() {
 		ObscuredPrefs.SetBool("charactersUnlocked_4", true);
+	}
+
+	MenuScene LoadStageMenu() {
 		PlayerDataManager.Instance.tempMenuContentRootToResume = "stageMenu";
 		MenuScene scene = new MenuScene(Fill);
 		scene.Load();
@@ -52,6 +56,7 @@ public class CharacterInfoTests : GameTest {
 
 	[Fact]
 	public void UnlockedCharacterDialogViewOpensTheCardAndCloseRemovesIt() {
+		PlayerDataManager.Instance.playerData.currentFtueStep = 2;
 		PlayerDataManager.Instance.addMessageToQueue("char_unlocked", "4|12");
 		MenuScene scene = LoadStageMenu();
 		GameObject dialog = DialogManager.Instance.dialogStack[0];
@@ -80,6 +85,9 @@ public class CharacterInfoTests : GameTest {
 		Engine.RunFrame();
 		Assert.True(card == null);
 		Assert.Equal("DialogDimmerFadeOut", stage.dialogAnimator.currentState);
+		// Closed on the stage menu at tutorial step 2: the plaza pointer, step 3 saved.
+		Assert.NotNull(scene.manager.transform.Find("FTUE-Step01-GoToPlaza(Clone)"));
+		Assert.Equal(3, DataManager.Load<PlayerData>("playerData").currentFtueStep);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -92,7 +100,6 @@ public class CharacterInfoTests : GameTest {
 		Engine.RunFrame();
 		Input.PressKey(KeyCode.Escape);
 		Engine.RunFrame();
-		System.Console.WriteLine("DBG " + string.Join("|", Engine.LogLines) + " ex=" + string.Join("|", Engine.Exceptions) + " cnt=" + DialogManager.Instance.getDialogCount() + " area=" + PlayerDataManager.Instance.tempCurrentAccessedAppArea + " cards=" + stage.uiRoot.GetComponentsInChildren<CharacterInfoPanel>().Length + " bc=" + string.Join(",", scene.manager.menuBreadCrumb) + " act=" + card.gameObject.activeInHierarchy + " self=" + card.gameObject.activeSelf+ " par=" + card.transform.parent.name);
 		Assert.True(card == null);
 		Assert.Equal("stageMenu", scene.Current);
 

@@ -6,8 +6,9 @@ public class ExtrasScratch : GameTest {
 	public ExtrasScratch(ITestOutputHelper o) { this.o = o; }
 	void St(Level level, string tag) {
 		var gm = level.game; var f = gm.getPassengerFerriedStatus();
-		o.WriteLine(tag + " t=" + Time.time + " cell=" + level.Cell + " riders=" + level.player.passenger.Count + " ferried=" + string.Join(",", f) + " init=" + gm.passengersInitialized.Count + " over=" + gm.isGameOver + " stamina=" + level.player.stamina + " vip=" + gm.getVipCreated() + " paused=" + level.player.pauseMovement);
+		System.IO.File.AppendAllText("/tmp/extras/log", tag + " t=" + Time.time + " cell=" + level.Cell + " riders=" + level.player.passenger.Count + " ferried=" + string.Join(",", f) + " init=" + gm.passengersInitialized.Count + " over=" + gm.isGameOver + " stamina=" + level.player.stamina + " vip=" + gm.getVipCreated() + " paused=" + level.player.pauseMovement + " ts=" + Time.timeScale + "\n");
 	}
+	static void RunUntil(float t) { for (int i = 0; i < 2000 && Time.time < t - 1e-4f; i++) Engine.RunFrame(); }
 	void Lap(Level level) {
 		level.Swipe(0, -60); RunUntil(Time.time + 0.7f);
 		level.Swipe(-60, 0); RunUntil(Time.time + 1.2f);
@@ -24,10 +25,11 @@ public class ExtrasScratch : GameTest {
 		level.Swipe(60, 0);
 		RunUntil(Time.time + 1.5f);
 		St(level, "right");
-		for (int trip = 0; trip < 8 && !level.game.isGameOver; trip++) {
+		for (int trip = 0; trip < 8 && !level.game.isGameOver && !level.game.getVipCreated(); trip++) {
 			Lap(level);
 			St(level, "lap");
 		}
+		for (int i = 0; i < 600; i++) { St(level, "f"); Engine.RunFrame(); }
 		o.WriteLine("ms=" + sw.ElapsedMilliseconds);
 		sw.Restart();
 		RunUntil(Time.time + 5f);

@@ -5,10 +5,14 @@
 // (2, 0) for dropoff 1 at (4, 0), the cameras, the "GamePool" pool, the HUD and GameManager with
 // their references. Before loading, add what a test needs: `level.Point(tag, x, y)` (a marker under
 // the "Tilemap": add its component, e.g. RascalPoint, Powerup, LevelWarp, TutorialBreakPoint),
-// `level.Pickup(x, y, destId)` / `level.Dropoff(x, y, id)`, a wall with `level.Wall(x, y)`.
+// `level.Pickup(x, y, destId)` / `level.Dropoff(x, y, id)`, a wall with `level.Wall(x, y)`; move a
+// marker (level.spawn, level.pickup, level.dropoff) with `level.Place(obj, x, y)`.
 // `level.Load()` activates the scene (every Awake, as a scene load) and runs one frame (Start: newGame,
 // the intro begins); `level.EndIntro()` runs until the player is free to move; `level.Swipe(dx, dy)`
-// drags a touch by (dx, dy) pixels over three frames; `level.Cell` is the player's grid cell.
+// drags a touch by (dx, dy) pixels over three frames (e.g. Swipe(40, 0) turns right; the rickshaw then
+// runs on, 0.25 s a cell, until a wall); `level.Cell` is the player's grid cell. Also there:
+// level.game, level.player, level.slots (HUD passenger slots), level.options and level.pauseButton
+// (tag "PauseButton": toggleGamePlayback + options.showPanel(true), reached by the back key).
 using System.Collections.Generic;
 using PathologicalGames;
 using UnityEngine;
@@ -22,6 +26,8 @@ public class Level {
 	public readonly OptionsPanel options;
 	public readonly Button pauseButton;
 	public readonly PassengerStatusNode[] slots = new PassengerStatusNode[6];
+	public readonly PickupPoint pickup;
+	public readonly DropoffPoint dropoff;
 	public static readonly int wallLayer = LayerMask.NameToLayer("Wall");
 
 	public Level(int stage = 0) {
@@ -103,8 +109,8 @@ public class Level {
 		pauseButton.onClick.AddPersistentListener(game, "toggleGamePlayback");
 		pauseButton.onClick.AddPersistentListener(options, "showPanel", true);
 
-		Pickup(2, 0, 1);
-		Dropoff(4, 0, 1);
+		pickup = Pickup(2, 0, 1);
+		dropoff = Dropoff(4, 0, 1);
 	}
 
 	GameObject Child(string name, string tag = null, GameObject parent = null) {
@@ -128,8 +134,13 @@ public class Level {
 	// A marker on cell (x, y): the stage code reads the cell from its local position.
 	public GameObject Point(string tag, int x, int y) {
 		GameObject p = Child(tag + "_" + x + "_" + y, tag, tilemap);
-		p.transform.localPosition = new Vector3(x + 0.5f, -y - 0.5f, 0);
+		Place(p, x, y);
 		return p;
+	}
+
+	// Moves a marker (the spawn, the default pickup or dropoff) to cell (x, y).
+	public void Place(GameObject marker, int x, int y) {
+		marker.transform.localPosition = new Vector3(x + 0.5f, -y - 0.5f, 0);
 	}
 
 	public PickupPoint Pickup(int x, int y, int destId) {

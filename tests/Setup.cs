@@ -27,8 +27,16 @@ public abstract class GameTest : IDisposable {
 		PlayerPrefs.FilePath = prefsFile;
 	}
 
-	// Runs frames until the given game time (scaled) is reached.
+	// Runs frames until the given game time (scaled) is reached; fails rather than hangs when time stands still.
 	protected static void RunUntil(float time) {
-		while (Time.time < time - 1e-4f) Engine.RunFrame();
+		RunWhile(() => Time.time < time - 1e-4f);
+	}
+
+	// Runs frames while the condition holds, for at most ten minutes of frames.
+	protected static void RunWhile(Func<bool> condition) {
+		for (int frames = 0; condition(); frames++) {
+			Assert.True(frames < 36000, "still waiting after 36000 frames");
+			Engine.RunFrame();
+		}
 	}
 }

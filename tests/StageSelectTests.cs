@@ -190,10 +190,9 @@ public class StageSelectTests : GameTest {
 		PlayerDataManager.Instance.playerData.currentFtueStep = 7;
 		Open();
 		Assert.NotNull(menus.manager.transform.Find("FTUE-Step06-GoToStage2(Clone)"));
-		PlayerPrefs.FilePath = prefsFile; // a restart reads the save
-		PlayerData saved = DataManager.Load<PlayerData>("playerData");
-		Assert.Equal(8, saved.currentFtueStep);
-		Assert.True(saved.isFtueComplete);
 		Assert.Empty(Engine.Exceptions);
+		Restart();
+		Assert.Equal(8, PlayerDataManager.Instance.playerData.currentFtueStep);
+		Assert.True(PlayerDataManager.Instance.playerData.isFtueComplete);
 	}
 }

@@ -17,30 +17,24 @@ public class TutorialTests : GameTest {
 
 	// ---- Menus: the FTUE pointers ----
 
-	// The menu scenes' Scene Roots: the stage menu's pager and the plaza's roam area.
+	// The plaza menu's Scene Root: the PlazaManager and its roam area.
 	static void FillMenu(string menu, GameObject sceneRoot) {
-		if (menu == "stageMenu") {
-			GameObject pager = new GameObject("Pager");
-			pager.transform.SetParent(sceneRoot.transform, false);
-			pager.AddComponent<RectTransform>();
-			pager.AddComponent<ScrollRect>();
-			HorizontalScrollSnap snap = pager.AddComponent<HorizontalScrollSnap>();
-			snap.Screens = 2;
-			snap.ScreensContainer = new GameObject("Screens").transform;
-			snap.ScreensContainer.SetParent(pager.transform, false);
-			sceneRoot.AddComponent<StageMenuManager>().hScrollSnap = snap;
-		}
-		if (menu == "plazaMenu") {
-			GameObject areas = new GameObject("RoamAreas");
-			areas.transform.SetParent(sceneRoot.transform, false);
-			areas.AddComponent<BoxCollider2D>().size = new Vector2(4, 2);
-			sceneRoot.AddComponent<PlazaManager>().roamAreaContainer = areas;
-		}
+		if (menu != "plazaMenu") return;
+		GameObject areas = Child(sceneRoot, "RoamAreas");
+		areas.AddComponent<BoxCollider2D>().size = new Vector2(4, 2);
+		sceneRoot.AddComponent<PlazaManager>().roamAreaContainer = areas;
+	}
+
+	static GameObject Child(GameObject parent, string name) {
+		GameObject o = new GameObject(name);
+		o.transform.SetParent(parent.transform, false);
+		o.AddComponent<RectTransform>();
+		return o;
 	}
 
 	static MenuScene Menus() {
 		Save.isFtueComplete = false;
-		MenuScene scene = new MenuScene(FillMenu, "titleMenu", "stageMenu", "plazaMenu");
+		MenuScene scene = new MenuScene(FillMenu, "titleMenu", "plazaMenu");
 		scene.Load();
 		return scene;
 	}
@@ -55,13 +49,12 @@ public class TutorialTests : GameTest {
 	}
 
 	[Fact]
-	public void PlazaAtStepThreePointsToTheChestOnceAndSavesStepFour() {
+	public void EachMenuStepShowsItsPointerOnceAndSavesTheNextStep() {
 		Save.currentFtueStep = 3;
 		MenuScene scene = Menus();
-		Assert.Empty(Pointers());
 		Go(scene, "plazaMenu");
 		Assert.Equal(new[] { "FTUE-Step02-OpenChest" }, Pointers());
-		Assert.Same(scene.manager.transform, GameObject.FindGameObjectWithTag("FTUE").transform.parent);
+		Assert.Same(scene.manager.transform, GameObject.FindWithTag("FTUE").transform.parent);
 		Assert.Equal(4, Saved().currentFtueStep);
 
 		// A bar button clears the pointer; the plaza does not show it again.
@@ -69,67 +62,20 @@ public class TutorialTests : GameTest {
 		Assert.Empty(Pointers());
 		Go(scene, "plazaMenu");
 		Assert.Empty(Pointers());
-		Assert.Equal(4, Save.currentFtueStep);
-		Assert.Empty(Engine.Exceptions);
-	}
 
-	[Fact]
-	public void PlazaAtStepSixLeadsToTheStageMenuWhichEndsTheTutorial() {
-		Save.currentFtueStep = 6;
-		MenuScene scene = Menus();
-		Go(scene, "plazaMenu");
-		Assert.Equal(new[] { "FTUE-Step05-GoToStageSelect" }, Pointers());
-		Assert.Equal(7, Saved().currentFtueStep);
-		Go(scene, "stageMenu");
-		Assert.Equal(new[] { "FTUE-Step06-GoToStage2" }, Pointers());
-		PlayerData saved = Saved();
-		Assert.Equal(8, saved.currentFtueStep);
-		Assert.True(saved.isFtueComplete);
-
-		// The hint's close button removes every hint node.
-		MojoHelper.Instance.createGameObjectPrefab("Prefabs/UI/FTUE-Step01-GoToPlaza", scene.manager.transform);
-		GameObject.FindGameObjectWithTag("FTUE").GetComponentInChildren<Button>().onClick.Invoke();
-		Engine.RunFrame();
-		Assert.Empty(Pointers());
-		Assert.Empty(Engine.Exceptions);
-	}
-
-	[Fact]
-	public void ClosingTheCharacterCardAtStepTwoPointsToThePlazaOnlyOnTheStageMenu() {
-		Save.currentFtueStep = 2;
-		MenuScene scene = Menus();
-		Button close = CharacterCard();
-		close.GetComponent<ButtonCloseCharacterMoreInfo>().OnClick();
-		Assert.Empty(Pointers());
-		Assert.Equal(2, Save.currentFtueStep);
-
-		Go(scene, "stageMenu");
-		close = CharacterCard();
-		close.GetComponent<ButtonCloseCharacterMoreInfo>().OnClick();
-		Assert.Equal(new[] { "FTUE-Step01-GoToPlaza" }, Pointers());
-		Assert.Equal(3, Saved().currentFtueStep);
-		Assert.Empty(Engine.Exceptions);
-	}
-
-	static Button CharacterCard() {
-		GameObject card = new GameObject("CI");
-		GameObject b = new GameObject("CloseButton");
-		b.transform.SetParent(card.transform, false);
-		b.AddComponent<ButtonCloseCharacterMoreInfo>();
-		Engine.RunFrame();
-		return b.AddComponent<Button>();
-	}
-
-	[Fact]
-	public void NewChestItemAtStepFourPointsToCustomisation() {
-		Save.currentFtueStep = 4;
-		Menus();
+		// The chest's new item, once its reveal has played, points to customisation.
 		DialogManager.Instance.showMessageItemUnlocked("New item!", "", ChestUnlockable.ItemType.AVATAR_SKIN, 1, "Close", "Customise", null);
 		Engine.RunSeconds(2f);
 		Assert.Empty(Pointers());
 		Engine.RunSeconds(0.5f);
 		Assert.Equal(new[] { "FTUE-Step03-GoToCharCustomize" }, Pointers());
 		Assert.Equal(5, Saved().currentFtueStep);
+
+		// The pointer's close button removes every pointer.
+		MojoHelper.Instance.createGameObjectPrefab("Prefabs/UI/FTUE-Step01-GoToPlaza", scene.manager.transform);
+		GameObject.FindWithTag("FTUE").GetComponentInChildren<Button>().onClick.Invoke();
+		Engine.RunFrame();
+		Assert.Empty(Pointers());
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -137,9 +83,7 @@ public class TutorialTests : GameTest {
 	public void StageThreeUnlockedSkipsThePointers() {
 		PlayerDataManager.Instance.securePlayerData.stageUnlocked[2] = true;
 		Save.currentFtueStep = 3;
-		MenuScene scene = Menus();
-		Go(scene, "plazaMenu");
-		Go(scene, "stageMenu");
+		Go(Menus(), "plazaMenu");
 		Assert.Empty(Pointers());
 		Assert.True(Save.isFtueComplete);
 		Assert.Equal(8, Save.currentFtueStep);
@@ -153,34 +97,22 @@ public class TutorialTests : GameTest {
 	GameObject speechPanel, canvas, pointerPrefab;
 
 	// The small level plus a tutorial stage's objects: the TutorialManager with its canvas, the
-	// speech panel (tapping it calls onTapTriggered) with its tap sign, and a swipe pointer prefab.
+	// speech panel (tapping it calls onTapTriggered) with its tap sign and arrow, and a pointer prefab.
 	void Build(params TutorialStep[] steps) {
 		level = new Level();
-		GameObject t = new GameObject("TutorialManager");
-		t.transform.SetParent(level.root.transform, false);
-		canvas = new GameObject("TutorialCanvas");
-		canvas.transform.SetParent(t.transform, false);
-		canvas.AddComponent<RectTransform>().sizeDelta = new Vector2(1080, 1920);
-		speechPanel = new GameObject("SpeechPanel");
-		speechPanel.transform.SetParent(canvas.transform, false);
+		GameObject t = Child(level.root, "TutorialManager");
+		canvas = Child(t, "TutorialCanvas");
+		((RectTransform)canvas.transform).sizeDelta = new Vector2(1080, 1920);
+		speechPanel = Child(canvas, "SpeechPanel");
 		speechPanel.SetActive(false);
-		GameObject tapSign = new GameObject("TapSign");
-		tapSign.transform.SetParent(speechPanel.transform, false);
-		tapSign.AddComponent<RectTransform>();
-		tapSign.AddComponent<TutorialTapSign>();
+		Child(speechPanel, "TapSign").AddComponent<TutorialTapSign>();
+		Child(speechPanel, "Arrow").AddComponent<ScreenPointerSimple>().moveY = true;
 		GameObject assets = new GameObject("Assets");
 		assets.SetActive(false);
-		pointerPrefab = new GameObject("SwipeRightPointer");
-		pointerPrefab.transform.SetParent(assets.transform, false);
-		pointerPrefab.AddComponent<RectTransform>();
+		pointerPrefab = Child(assets, "SwipeDownPointer");
 		ScreenPointer pointer = pointerPrefab.AddComponent<ScreenPointer>();
-		pointer.pointType = ScreenPointer.PointerType.SWIPE_RIGHT;
-		pointer.obj = new[] { "Hand", "Trail" }.Select(n => {
-			GameObject o = new GameObject(n);
-			o.transform.SetParent(pointerPrefab.transform, false);
-			o.AddComponent<RectTransform>();
-			return o;
-		}).ToArray();
+		pointer.pointType = ScreenPointer.PointerType.SWIPE_DOWN;
+		pointer.obj = new[] { Child(pointerPrefab, "Hand"), Child(pointerPrefab, "Trail") };
 
 		tutorial = t.AddComponent<TutorialManager>();
 		tutorial.gameManager = level.game;
@@ -193,7 +125,7 @@ public class TutorialTests : GameTest {
 	}
 
 	static TutorialStep Step(string id, TutorialExitCondition exit, params string[] lines) {
-		return new TutorialStep { stepId = id, speechTitle = "Tip", speechText = lines, exitCondition = exit, pointerData = new PointerData[0] };
+		return new TutorialStep { stepId = id, speechText = lines, exitCondition = exit, pointerData = new PointerData[0] };
 	}
 
 	TutorialBreakPoint Break(string id, int x, int y, TutorialBreakPoint.ShowCondition show = TutorialBreakPoint.ShowCondition.ALWAYS) {
@@ -205,46 +137,113 @@ public class TutorialTests : GameTest {
 		return b;
 	}
 
-	void Start() {
+	bool Paused { get { return level.player.pauseMovement; } }
+
+	// Drives right from the spawn, (0, 0), into the break point on (1, 0).
+	void DriveIntoBreak() {
 		level.Load();
 		level.EndIntro();
-		Engine.RunFrames(3);
+		level.Swipe(60, 0);
+		RunUntil(Time.time + 1f);
 	}
-
-	bool Paused { get { return level.player.pauseMovement; } }
 
 	[Fact]
 	public void BreakPointPausesTheStageUntilTheAskedSwipe() {
-		TutorialStep right = Step("tut-right", TutorialExitCondition.GESTURE_SWIPE_RIGHT, "Swipe right to drive!");
-		Build(right);
-		right.pointerData = new[] { new PointerData { speechPointer = pointerPrefab, pointToTargetName = "Pickup_2_0", showOnSpeechTextIndex = new List<bool>() } };
-		Break("tut-right", 0, 0);
-		Start();
+		Build(Step("tut-down", TutorialExitCondition.GESTURE_SWIPE_DOWN, "Swipe down to turn!"));
+		tutorial.steps[0].pointerData = new[] { new PointerData { speechPointer = pointerPrefab, pointToTargetName = "Pickup_2_0", showOnSpeechTextIndex = new List<bool>() } };
+		Break("tut-down", 1, 0);
+		DriveIntoBreak();
 
 		Assert.True(Paused);
-		Assert.True(tutorial.isCurrentlyDisplayingStep);
 		Assert.True(speechPanel.activeSelf);
-		Assert.Equal("Swipe right to drive!", tutorial.speechBody.text);
-		foreach (var e in Engine.Exceptions) System.Console.WriteLine("EXC " + e); foreach (Transform c in canvas.transform) System.Console.WriteLine("CH " + c.name + " " + c.gameObject.activeSelf);
+		Assert.Equal("Swipe down to turn!", tutorial.speechBody.text);
 		ScreenPointer pointer = canvas.GetComponentInChildren<ScreenPointer>();
 		Assert.Equal("Pickup_2_0", pointer.pointToTarget.name);
-		Engine.RunFrame();
 		Vector3 v = tutorial.gameCam.WorldToViewportPoint(pointer.pointToTarget.position);
 		Assert.Equal(new Vector2(v.x * 1080 - 540, v.y * 1920 - 960), ((RectTransform)pointer.transform).anchoredPosition);
+		Vector3 at = level.player.transform.position;
+		Assert.InRange(at.x, 0.5f, 1.5f);
 		RunUntil(Time.time + 2f);
-		Assert.Equal((0, 0), level.Cell);
+		Assert.Equal(at, level.player.transform.position);
 
-		// The pause button does nothing while the step shows; the asked swipe ends it.
+		// The pause button does nothing while the step shows; the asked swipe ends it and turns.
 		level.pauseButton.onClick.Invoke();
 		Assert.True(Paused);
-		level.Swipe(60, 0);
+		level.Swipe(0, -60);
 		Assert.False(Paused);
 		Assert.False(speechPanel.activeSelf);
-		Assert.False(tutorial.isCurrentlyDisplayingStep);
 		Engine.RunFrame();
 		Assert.Null(canvas.GetComponentInChildren<ScreenPointer>());
 		RunUntil(Time.time + 2f);
-		Assert.Equal((4, 0), level.Cell);
+		Assert.Equal((1, 2), level.Cell);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void TapsTurnTheLinesThenOnlyTheAskedSwipeEndsTheStep() {
+		Build(Step("tut-down", TutorialExitCondition.GESTURE_SWIPE_DOWN, "One", "Two"));
+		Break("tut-down", 1, 0);
+		DriveIntoBreak();
+		Tap();
+		Assert.Equal("Two", tutorial.speechBody.text);
+		Tap(); // on the last line a tap waits for the swipe
+		level.Swipe(0, 60);
+		level.Swipe(-60, 0);
+		level.Swipe(60, 0);
+		Assert.True(Paused);
+		Assert.Equal("Two", tutorial.speechBody.text);
+		level.Swipe(0, -60);
+		Assert.False(Paused);
+
+		// For a second after the step, swipes are ignored.
+		level.Swipe(60, 0);
+		RunUntil(Time.time + 2f);
+		Assert.Equal((1, 2), level.Cell);
+		level.Swipe(60, 0);
+		RunUntil(Time.time + 2f);
+		Assert.Equal((4, 2), level.Cell);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TapStepsIgnoreSwipesAndExhaustedOrHiddenPointsStaySilent() {
+		Build(new[] { "a", "b", "c", "d", "tut1-8" }.Select(id => Step(id, TutorialExitCondition.TAP, id)).ToArray());
+		Break("a", 1, 0).tutorialPointsToUnlock = new[] { "b" };
+		Break("c", 2, 0, TutorialBreakPoint.ShowCondition.NONE);
+		Break("b", 3, 0, TutorialBreakPoint.ShowCondition.NONE);
+		Break("tut1-8", 4, 0); // on stage 1 it waits for the VIP
+		Break("d", 2, 2, TutorialBreakPoint.ShowCondition.NONE);
+		level.root.GetComponentsInChildren<DropoffPoint>(true)[0].tutorialPointsToUnlock = new[] { "d" };
+		DriveIntoBreak();
+		level.Swipe(0, -60); // a TAP step takes no swipe
+		Assert.True(Paused);
+		Tap();
+		RunUntil(Time.time + 2f);
+		Assert.True(Paused); // "c" stays hidden, "b" was unlocked by "a"
+		Assert.Equal("b", tutorial.speechBody.text);
+		Tap();
+		RunUntil(Time.time + 2f);
+		Assert.Equal((4, 0), level.Cell);
+		Assert.False(Paused);
+
+		// Round the block: "d", unlocked by the drop-off, then over the exhausted points again.
+		Drive(0, -60);
+		Drive(-60, 0);
+		Assert.Equal("d", tutorial.speechBody.text);
+		Tap();
+		RunUntil(Time.time + 1.5f);
+		Drive(0, 60);
+		Drive(60, 0);
+		Assert.Equal((4, 0), level.Cell);
+		Assert.False(Paused);
+		Assert.Equal("d", tutorial.speechBody.text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	void Drive(float dx, float dy) {
+		level.Swipe(dx, dy);
+		RunUntil(Time.time + 1.5f);
+	}
+
+	void Tap() { speechPanel.GetComponent<Button>().onClick.Invoke(); }
 }

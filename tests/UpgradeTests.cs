@@ -34,12 +34,6 @@ public class UpgradeTests : GameTest {
 
 	static void Click(UpgradePanel row) { row.levelUpButton.onClick.Invoke(); }
 
-	// What a restart reads back from the save.
-	SecurePlayerData Restart() {
-		PlayerPrefs.FilePath = prefsFile;
-		return new SecurePlayerData();
-	}
-
 	[Fact]
 	public void CapacityBoughtWithCoinsSeatsMoreRidersInTheNextStage() {
 		Save.coins = 20;
@@ -56,9 +50,9 @@ public class UpgradeTests : GameTest {
 		Assert.Equal("11", capacity.costLabel.text);
 		Assert.Equal("11/150", purse.purseLabel.text);
 		Assert.Contains(AudioManager.Instance.getAudioBank().sfxPowerupPickup, heard.played);
-		SecurePlayerData saved = Restart();
-		Assert.Equal(4, (int) saved.levelCapacity);
-		Assert.Equal(11, (int) saved.coins);
+		Restart();
+		Assert.Equal(4, (int) Save.levelCapacity);
+		Assert.Equal(11, (int) Save.coins);
 
 		Level level = new Level();
 		level.Load();
@@ -94,7 +88,10 @@ public class UpgradeTests : GameTest {
 		Assert.Equal(3, (int) Save.levelCapacity);
 		Assert.Equal("9", rows[UpgradeStat.CAPACITY].costLabel.text);
 		Assert.DoesNotContain(AudioManager.Instance.getAudioBank().sfxPowerupPickup, heard.played);
-		Assert.Equal(3, (int) Restart().levelCapacity);
+		// Saved all the same.
+		Restart();
+		Assert.Equal(8, (int) Save.coins);
+		Assert.Equal(3, (int) Save.levelCapacity);
 		Assert.Empty(Engine.Exceptions);
 	}
 
