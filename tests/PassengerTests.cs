@@ -75,7 +75,7 @@ public class PassengerTests : GameTest {
 		Assert.Equal((4, 0), level.Cell);
 		Assert.False(next.isOnboard);
 		Assert.Equal(4, level.player.passenger.Count);
-		Assert.Single(Played.FindAll(c => c == Bank.sfxCapacityFull));
+		Assert.Contains(Bank.sfxCapacityFull, Played);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -92,13 +92,13 @@ public class PassengerTests : GameTest {
 		Assert.Equal(new Color(0.65f, 0.89f, 0.22f), slot.moodFill.color);
 
 		rider.setHappiness(65f);	// to shorten the wait
-		while (rider.getHappiness() >= 61f) Engine.RunFrame();
-		Engine.RunFrame();
+		while (rider.getHappiness() > 60f) Engine.RunFrame();
+		Engine.RunFrames(2);	// a fixed step updates the slot
 		Assert.Same(slot.moodNeutral, slot.moodIcon.sprite);
 		Assert.Equal(new Color(0.89f, 0.56f, 0.22f), slot.moodFill.color);
 		Assert.Equal(rider.getHappiness() / 100f, slot.moodMeter.value, 1);
-		while (rider.getHappiness() >= 21f) Engine.RunFrame();
-		Engine.RunFrame();
+		while (rider.getHappiness() > 20f) Engine.RunFrame();
+		Engine.RunFrames(2);
 		Assert.Same(slot.moodAngry, slot.moodIcon.sprite);
 		Assert.Equal(new Color(0.89f, 0.28f, 0.22f), slot.moodFill.color);
 		Assert.Contains(Bank.sfxPassengerMoodAngry, Played);

@@ -70,13 +70,13 @@ namespace DG.Tweening {
 		// Goes loop by loop: a Restart loop goes back to the start before the next one, Yoyo runs odd loops backwards.
 		void RenderForward(float from, float to) {
 			if (duration <= 0) { Render(0); return; }
-			while (true) {
-				int c = (int)Math.Floor(from / duration);
+			// The loop index counts up rather than being read back from a loop's end, which float
+			// rounding can place just inside the same loop.
+			for (int c = (int)Math.Floor(from / duration); ; c++) {
 				float end = (c + 1) * duration;
 				float l = Math.Min(to, end) - c * duration;
 				Render(loopType == LoopType.Yoyo && c % 2 == 1 ? duration - l : l);
 				if (to <= end) return;
-				from = end;
 				if (loopType == LoopType.Restart) Render(0);
 			}
 		}

@@ -1,0 +1,45 @@
+// Driving the small level (tests/Level.cs) the way a player would, for the stage's later parts.
+// The ring road: from the top-right corner (4, 0) a lap goes down, left, up and right again, passing
+// every edge cell once; a run frames until a condition holds.
+using System;
+using UnityEngine;
+
+public static class Drive {
+	public static void For(float seconds) { Until(() => false, seconds); }
+
+	public static void Until(Func<bool> done, float maxSeconds = 60f) {
+		float end = Time.time + maxSeconds;
+		while (!done() && Time.time < end) Engine.RunFrame();
+	}
+
+	public static void Leg(Level level, float dx, float dy, float seconds) {
+		level.Swipe(dx, dy);
+		For(seconds);
+	}
+
+	public static void Lap(Level level) {
+		Leg(level, 0, -60, 0.7f);
+		Leg(level, -60, 0, 1.2f);
+		Leg(level, 0, 60, 0.7f);
+		Leg(level, 60, 0, 1.2f);
+	}
+
+	// The secret passenger's pickup point (not one for the random passengers).
+	public static PickupPoint VipPickup(Level level, int x, int y, int destId) {
+		PickupPoint p = level.Pickup(x, y, destId);
+		p.isVip = true;
+		p.showCondition = PickupPoint.ShowCondition.NONE;
+		return p;
+	}
+
+	// Stage 0: from the start drives right and laps, ferrying each passenger from (2, 0) to (4, 0),
+	// until the secret passenger is revealed after the third; then lets its appearance finish.
+	public static void FerryUntilVip(Level level) {
+		UnityEngine.Random.InitState(1);
+		level.Load();
+		level.EndIntro();
+		Leg(level, 60, 0, 1.5f);
+		for (int i = 0; i < 10 && !level.game.getVipCreated(); i++) Lap(level);
+		For(3f);
+	}
+}
