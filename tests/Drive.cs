@@ -1,6 +1,6 @@
 // Driving the small level (tests/Level.cs) the way a player would, for the stage's later parts.
 // The ring road: from the top-right corner (4, 0) a lap goes down, left, up and right again, passing
-// every edge cell once; a run frames until a condition holds.
+// every edge cell once. For/Until run frames for a time, or until a condition holds.
 using System;
 using UnityEngine;
 
@@ -32,8 +32,9 @@ public static class Drive {
 		return p;
 	}
 
-	// Stage 0: from the start drives right and laps, ferrying each passenger from (2, 0) to (4, 0),
-	// until the secret passenger is revealed after the third; then lets its appearance finish.
+	// Stage 0, with fixed random draws: from the start drives right and laps, ferrying each passenger
+	// from (2, 0) to (4, 0), until the secret passenger is revealed after the third; then lets their
+	// appearance finish.
 	public static void FerryUntilVip(Level level) {
 		UnityEngine.Random.InitState(1);
 		level.Load();

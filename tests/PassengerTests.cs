@@ -23,6 +23,7 @@ public class PassengerTests : GameTest {
 		Assert.True(rider.isOnboard);
 		Assert.Same(rider, level.player.passenger[0]);
 		Assert.Null(rider.pickUpOrientationIcon);
+		Assert.Equal("THANKS!", level.game.GetComponentInChildren<FloatyText>().label[0].text);
 		Assert.False(level.player.emptyCarriages[0].gameObject.activeSelf);
 		Assert.Equal(rider.colorCode, level.slots[0].frame.color);
 		HudDropOffOrientationIcon arrow = level.player.GetComponentInChildren<HudDropOffOrientationIcon>();
@@ -30,7 +31,7 @@ public class PassengerTests : GameTest {
 		Assert.Equal(rider.colorCode, arrow.arrow.color);
 
 		float mood = 0, stamina = 0;
-		while (rider != null) { mood = rider.getHappiness(); stamina = level.player.stamina; Engine.RunFrame(); }
+		RunWhile(() => { if (rider == null) return false; mood = rider.getHappiness(); stamina = level.player.stamina; return true; });
 		Assert.InRange(mood, 97f, 99.9f);
 		int score = (int) (mood * 10f);
 		Assert.Equal(score, level.game.score);
@@ -92,19 +93,19 @@ public class PassengerTests : GameTest {
 		Assert.Equal(new Color(0.65f, 0.89f, 0.22f), slot.moodFill.color);
 
 		rider.setHappiness(65f);	// to shorten the wait
-		while (rider.getHappiness() > 60f) Engine.RunFrame();
+		RunWhile(() => rider.getHappiness() > 60f);
 		Engine.RunFrames(2);	// a fixed step updates the slot
 		Assert.Same(slot.moodNeutral, slot.moodIcon.sprite);
 		Assert.Equal(new Color(0.89f, 0.56f, 0.22f), slot.moodFill.color);
 		Assert.Equal(rider.getHappiness() / 100f, slot.moodMeter.value, 1);
-		while (rider.getHappiness() > 20f) Engine.RunFrame();
+		RunWhile(() => rider.getHappiness() > 20f);
 		Engine.RunFrames(2);
 		Assert.Same(slot.moodAngry, slot.moodIcon.sprite);
 		Assert.Equal(new Color(0.89f, 0.28f, 0.22f), slot.moodFill.color);
 		Assert.Contains(Bank.sfxPassengerMoodAngry, Played);
 
 		float stamina = 0;
-		while (rider != null) { stamina = level.player.stamina; Engine.RunFrame(); }
+		RunWhile(() => { if (rider == null) return false; stamina = level.player.stamina; return true; });
 		Assert.Empty(level.player.passenger);
 		Assert.Equal(0, level.game.score);
 		Assert.Equal(stamina - 1f / 60f, level.player.stamina, 3);
@@ -123,7 +124,7 @@ public class PassengerTests : GameTest {
 		Assert.Equal(2, riders.Count);
 		level.Swipe(40, 0);
 		float a = 0, b = 0;
-		while (riders[0] != null) { a = riders[0].getHappiness(); b = riders[1].getHappiness(); Engine.RunFrame(); }
+		RunWhile(() => { if (riders[0] == null) return false; a = riders[0].getHappiness(); b = riders[1].getHappiness(); return true; });
 		Assert.True(riders[1] == null);
 		int score = ((int) (a * 10f) + (int) (b * 10f)) * 2;
 		Assert.Equal(score, level.game.score);

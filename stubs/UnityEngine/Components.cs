@@ -123,9 +123,6 @@ namespace UnityEngine {
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 	}
-	public class Animation : Behaviour {
-		public bool Play() { return true; }
-	}
 
 	public class ParticleSystem : Component {
 		public Color startColor = Color.white;
@@ -146,7 +143,6 @@ namespace UnityEngine {
 		public bool IsAlive() { return IsAlive(true); }
 		public bool IsAlive(bool withChildren) { return isPlaying && (loop || Time.time - startedAt < duration); }
 	}
-	public class ParticleSystemRenderer : Renderer { }
 
 	public static class Gizmos {
 		public static Color color { get; set; }

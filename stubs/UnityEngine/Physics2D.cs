@@ -42,14 +42,6 @@ namespace UnityEngine {
 		public Vector2 size = Vector2.one;
 		internal override Vector2 LocalSize { get { return size; } }
 	}
-	public class CircleCollider2D : Collider2D {
-		public float radius = 0.5f;
-		internal override Vector2 LocalSize { get { return new Vector2(radius * 2, radius * 2); } }
-	}
-	public class Rigidbody2D : Component {
-		public bool isKinematic;
-		public float gravityScale = 1f;
-	}
 
 	public struct RaycastHit2D {
 		public Collider2D collider;

@@ -131,7 +131,6 @@ namespace UnityEngine.UI {
 		public float preferredHeight { get { return sprite != null ? sprite.rect.height : 0; } }
 		public void SetNativeSize() { }
 	}
-	public class RawImage : MaskableGraphic { }
 	public class Text : MaskableGraphic {
 		public string text = "";
 		public int fontSize = 14;
@@ -184,12 +183,4 @@ namespace UnityEngine.UI {
 		public float horizontalNormalizedPosition;
 		public float verticalNormalizedPosition;
 	}
-	public class Mask : UIBehaviour { }
-	public class LayoutElement : UIBehaviour { }
-	public class HorizontalLayoutGroup : UIBehaviour { }
-	public class VerticalLayoutGroup : UIBehaviour { }
-	public class GridLayoutGroup : UIBehaviour { }
-	public class ContentSizeFitter : UIBehaviour { }
-	public class CanvasScaler : UIBehaviour { }
-	public class GraphicRaycaster : UIBehaviour { }
 }
