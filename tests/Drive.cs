@@ -9,7 +9,11 @@ public static class Drive {
 
 	public static void Until(Func<bool> done, float maxSeconds = 60f) {
 		float end = Time.time + maxSeconds;
-		while (!done() && Time.time < end) Engine.RunFrame();
+		// Bounded in frames too, so a stopped clock fails instead of hanging.
+		for (int frames = 0; !done() && Time.time < end; frames++) {
+			if (frames >= 36000) throw new TimeoutException("game time stands still");
+			Engine.RunFrame();
+		}
 	}
 
 	public static void Leg(Level level, float dx, float dy, float seconds) {
@@ -30,6 +34,18 @@ public static class Drive {
 		p.isVip = true;
 		p.showCondition = PickupPoint.ShowCondition.NONE;
 		return p;
+	}
+
+	// The rickshaw sets off down to dropoff 2 at (0, 2), whose visit reveals the secret passenger at
+	// (2, 2), bound for dropoff 3 at (x, y); then it turns right along the bottom row.
+	public static void RevealVip(Level level, int x, int y) {
+		PickupPoint vip = VipPickup(level, 2, 2, level.Dropoff(x, y, 3).pointId);
+		level.Dropoff(0, 2, 2).pickupPointsToUnlock = new[] { vip.pickupId };
+		level.spawn.transform.localRotation = Quaternion.Euler((float) PlayerDirection.DOWN, 0, 0);
+		level.Load();
+		level.EndIntro();
+		For(3.5f);
+		Leg(level, 60, 0, 1.2f);
 	}
 
 	// Stage 0, with fixed random draws: from the start drives right and laps, ferrying each passenger

@@ -51,15 +51,8 @@ public class ResultsTests : GameTest {
 	[Fact]
 	public void TheSecretPassengerWithoutObjectiveOneGivesNothingAndNoStaminaFails() {
 		Level level = new Level();
-		PickupPoint vip = Drive.VipPickup(level, 2, 2, level.Dropoff(4, 2, 3).pointId);
-		level.Dropoff(0, 2, 2).pickupPointsToUnlock = new[] { vip.pickupId };
-		level.spawn.transform.localRotation = Quaternion.Euler((float) PlayerDirection.DOWN, 0, 0);
-		level.Load();
-		level.EndIntro();
-		// The rickshaw sets off down to dropoff 2, whose visit reveals the secret passenger; the
-		// bottom row to the right picks them up and delivers them.
-		Drive.For(3.5f);
-		Drive.Leg(level, 60, 0, 1.2f);
+		// The bottom row to the right picks the secret passenger up and delivers them.
+		Drive.RevealVip(level, 4, 2);
 		Assert.True(level.game.isCompleteObjective3());
 		Assert.False(level.game.isGameOver);
 

@@ -46,16 +46,9 @@ public class StageExtrasTests : GameTest {
 
 	[Fact]
 	public void TheVipLeavesWhenTheTimerRunsOut() {
-		// Dropoff 2's visit reveals the secret passenger at (2, 2), bound for dropoff 3, which the
-		// rickshaw never reaches.
+		// The secret passenger is bound for dropoff 3, which the rickshaw never reaches.
 		Level level = new Level();
-		PickupPoint point = Drive.VipPickup(level, 2, 2, level.Dropoff(2, 1, 3).pointId);
-		level.Dropoff(0, 2, 2).pickupPointsToUnlock = new[] { point.pickupId };
-		level.spawn.transform.localRotation = Quaternion.Euler((float) PlayerDirection.DOWN, 0, 0);
-		level.Load();
-		level.EndIntro();
-		Drive.For(3.5f);
-		Drive.Leg(level, 60, 0, 1.2f);
+		Drive.RevealVip(level, 2, 1);
 		Passenger vip = Vip(level);
 		VipTimer timer = vip.GetComponentInChildren<VipTimer>();
 		Assert.Equal(new[] { vip }, level.player.passenger);
