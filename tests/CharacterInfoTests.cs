@@ -77,7 +77,7 @@ public class CharacterInfoTests : GameTest {
 		PassengerCharacter figure = card.roamArea.GetComponentInChildren<PassengerCharacter>();
 		Assert.Equal(4, figure.uid);
 		Assert.Equal("StandingMove", figure.animatorUI.currentState);
-		AudioSource voice = Object.FindObjectOfType<AudioListener>().GetComponent<AudioSource>();
+		AudioSource voice = ((AudioListener) Object.FindObjectOfType(typeof(AudioListener))).GetComponent<AudioSource>();
 		Assert.Single(voice.played, c => c.name == "sfxPassengerGeneralFemale_1");
 
 		Engine.RunFrame();

@@ -40,7 +40,7 @@ public class PlazaTests : GameTest {
 		Vector3 vehicleStart = plaza.GetComponent<PlazaManager>().vehicle1.transform.localPosition;
 		for (int f = 0; f < 20 * 60; f++) {
 			Engine.RunFrame();
-			Assert.All(Positions, p => Assert.True(area.OverlapPoint(p)));
+			Assert.All(Positions, p => { Assert.InRange(p.x, area.bounds.min.x, area.bounds.max.x); Assert.InRange(p.y, area.bounds.min.y, area.bounds.max.y); });
 		}
 		Assert.All(start.Zip(Positions), s => Assert.NotEqual(s.First, s.Second));
 		Assert.All(Characters, c => Assert.Contains("Idle", c.animatorGame.statesPlayed));

@@ -118,7 +118,7 @@ public class StageSelectTests : GameTest {
 		Assert.DoesNotContain("GameLoader", Engine.ScenesRequested);
 		Assert.Null(PlayerDataManager.Instance.tempStageToLoad);
 		Assert.Equal(at, tiles[2].GetComponent<RectTransform>().anchoredPosition);
-		AudioSource heard = Object.FindObjectOfType<AudioListener>().GetComponent<AudioSource>();
+		AudioSource heard = ((AudioListener) Object.FindObjectOfType(typeof(AudioListener))).GetComponent<AudioSource>();
 		Assert.Contains(AudioManager.Instance.getAudioBank().uiNegative, heard.played);
 		Assert.DoesNotContain(AudioManager.Instance.getAudioBank().uiStartStage, heard.played);
 		Assert.Empty(Engine.Exceptions);

@@ -19,18 +19,11 @@ namespace UnityEngine {
 		public float depth;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public Color backgroundColor = Color.black;
-		public static Camera main { get { GameObject go = GameObject.FindGameObjectWithTag("MainCamera"); return go != null ? go.GetComponent<Camera>() : null; } }
 		// Orthographic view: (0,0) at the bottom left of the view, (1,1) at the top right.
 		public Vector3 WorldToViewportPoint(Vector3 p) {
 			Vector3 c = transform.position;
 			float h = orthographicSize, w = orthographicSize * aspect;
 			return new Vector3((p.x - (c.x - w)) / (2 * w), (p.y - (c.y - h)) / (2 * h), p.z - c.z);
-		}
-		public Vector3 ViewportToWorldPoint(Vector3 v) {
-			Vector3 c = transform.position;
-			float h = orthographicSize, w = orthographicSize * aspect;
-			return new Vector3(c.x - w + v.x * 2 * w, c.y - h + v.y * 2 * h, c.z + v.z);
 		}
 	}
 
@@ -38,7 +31,6 @@ namespace UnityEngine {
 	public class Canvas : Behaviour {
 		public Camera worldCamera;
 		public RenderMode renderMode;
-		public float planeDistance = 100f;
 		public string sortingLayerName = "Default";
 		public int sortingOrder;
 		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
@@ -62,7 +54,6 @@ namespace UnityEngine {
 	public class SpriteRenderer : Renderer {
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 	public class MeshRenderer : Renderer { }
 	public class Mesh : Object {
@@ -77,8 +68,6 @@ namespace UnityEngine {
 		public LightType type = LightType.Point;
 		public float range = 10f;
 		public float intensity = 1f;
-		public Color color = Color.white;
-		public float spotAngle = 30f;
 	}
 
 	public class AudioClip : Object {
@@ -91,7 +80,6 @@ namespace UnityEngine {
 		public float pitch = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
-		public bool mute;
 		public AudioRolloffMode rolloffMode;
 		public float time;
 		public bool isPlaying { get; private set; }
@@ -100,7 +88,6 @@ namespace UnityEngine {
 		public void Play() { isPlaying = clip != null; time = 0; if (clip != null) played.Add(clip); }
 		public void Stop() { isPlaying = false; time = 0; }
 		public void Pause() { isPlaying = false; }
-		public void UnPause() { isPlaying = clip != null; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 		// The volume scale of the last one-shot.
 		public float oneShotVolume;
@@ -119,9 +106,6 @@ namespace UnityEngine {
 		public void SetTrigger(string name) { triggers.Add(name); }
 		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
 	}
 
 	public class ParticleSystem : Component {
@@ -129,7 +113,6 @@ namespace UnityEngine {
 		public bool loop;
 		public float duration = 1f;
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
 		float startedAt;
 		public void Play() { Play(true); }
 		public void Play(bool withChildren) { isPlaying = true; startedAt = Time.time; if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Play(false); }
@@ -147,6 +130,5 @@ namespace UnityEngine {
 	public static class Gizmos {
 		public static Color color { get; set; }
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 }

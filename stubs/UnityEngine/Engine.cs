@@ -14,20 +14,13 @@ namespace UnityEngine {
 		internal Dictionary<string, float> invokes = new Dictionary<string, float>();
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName) {
-			MethodInfo m = Engine.FindMethod(GetType(), methodName);
-			return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, null));
-		}
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
 		public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, methodName); }
 		public void StopAllCoroutines() { Engine.StopCoroutine(this, (object)null); }
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
-		public void InvokeRepeating(string methodName, float time, float rate) { Engine.AddInvoke(this, methodName, time, rate); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -45,16 +38,10 @@ namespace UnityEngine {
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForSecondsRealtime : YieldInstruction {
-		internal float seconds;
-		public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public class AsyncOperation : YieldInstruction {
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
 	}
 
 	public static class Time {
@@ -77,23 +64,13 @@ namespace UnityEngine {
 		public static void LogWarning(object message, Object context) { Engine.Write("Warning", message); }
 		public static void LogError(object message) { Engine.Write("Error", message); }
 		public static void LogError(object message, Object context) { Engine.Write("Error", message); }
-		public static void LogException(Exception e) { Engine.Write("Exception", e); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 	}
-
-	public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
 
 	public static class Application {
 		public static int targetFrameRate { get; set; } = -1;
 		public static string loadedLevelName { get; internal set; } = "";
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static string persistentDataPath { get { return System.IO.Path.GetTempPath(); } }
 		public static void LoadLevel(string name) { Engine.RequestScene(name, false); }
-		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestScene(name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestScene(name, true); }
-		public static void LoadLevelAdditive(string name) { Engine.RequestScene(name, true); }
 		public static void Quit() { Engine.QuitRequested = true; Debug.Log("Application.Quit"); }
 		public static void OpenURL(string url) { Engine.OpenedUrls.Add(url); Debug.Log("Application.OpenURL " + url); }
 	}
@@ -362,7 +339,6 @@ namespace UnityEngine {
 				co.waitFor = y;
 				co.yieldFrame = Time.frameCount;
 				if (y is WaitForSeconds) co.resumeTime = Time.time + ((WaitForSeconds)y).seconds;
-				if (y is WaitForSecondsRealtime) co.resumeTime = Time.unscaledTime + ((WaitForSecondsRealtime)y).seconds;
 				return;
 			}
 			coroutines.Remove(co);
@@ -377,7 +353,6 @@ namespace UnityEngine {
 				if (w is WaitForEndOfFrame) ready = endOfFrame;
 				else if (endOfFrame) ready = false;
 				else if (w is WaitForSeconds) ready = Time.time >= co.resumeTime - 1e-5f;
-				else if (w is WaitForSecondsRealtime) ready = Time.unscaledTime >= co.resumeTime - 1e-5f;
 				else if (w is AsyncOperation) ready = ((AsyncOperation)w).isDone;
 				else if (w is Coroutine) ready = ((Coroutine)w).done;
 				else ready = Time.frameCount > co.yieldFrame;
@@ -397,7 +372,6 @@ namespace UnityEngine {
 		internal static void CancelInvoke(MonoBehaviour owner, string method) {
 			invocations.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
 		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method) { return invocations.Any(i => i.owner == owner && i.method == method); }
 		static void RunInvokes() {
 			foreach (Invocation i in invocations.ToArray()) {
 				if (i.time > Time.time + 1e-5f) continue;

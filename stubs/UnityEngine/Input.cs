@@ -7,36 +7,27 @@ namespace UnityEngine {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch {
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
 
 	public static class Input {
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static readonly List<Touch> touches = new List<Touch>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		// Host-facing.
-		public static void PressKey(KeyCode key) { down.Add(key); held.Add(key); }
-		public static void ReleaseKey(KeyCode key) { held.Remove(key); }
+		public static void PressKey(KeyCode key) { down.Add(key); }
 		public static void SetTouch(TouchPhase phase, Vector2 position) { touches.Add(new Touch { phase = phase, position = position }); }
 		public static void SetAxis(string name, float value) { axes[name] = value; }
-		internal static void Reset() { down.Clear(); held.Clear(); touches.Clear(); axes.Clear(); }
+		internal static void Reset() { down.Clear(); touches.Clear(); axes.Clear(); }
 		// Called by the engine at the end of each frame: what was set lasted through that frame.
 		internal static void EndFrame() { down.Clear(); touches.Clear(); }
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
 	}
 
 	public static class Screen {

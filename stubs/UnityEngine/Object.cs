@@ -6,13 +6,11 @@ using System.Linq;
 
 namespace UnityEngine {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
 	public class Object {
 		internal bool destroyed;
 		string _name = "";
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public HideFlags hideFlags { get; set; }
 
 		public static bool operator ==(Object a, Object b) {
 			bool aNull = ReferenceEquals(a, null) || a.destroyed;
@@ -25,7 +23,6 @@ namespace UnityEngine {
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : (o == null && destroyed); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return base.GetHashCode(); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) {
@@ -46,14 +43,6 @@ namespace UnityEngine {
 					if (type.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour) || ((Behaviour)c).enabled)) return c;
 			return null;
 		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type) {
-			List<Object> r = new List<Object>();
-			foreach (GameObject go in Engine.AllActiveObjects())
-				foreach (Component c in go.components)
-					if (type.IsInstanceOfType(c) && !c.destroyed) r.Add(c);
-			return r.ToArray();
-		}
 
 		public static Object Instantiate(Object original) {
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -62,12 +51,6 @@ namespace UnityEngine {
 		public static Object Instantiate(Object original, Transform parent) {
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			return Cloner.Clone(original, parent);
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			Object o = Instantiate(original);
-			Transform t = o is GameObject ? ((GameObject)o).transform : (o is Component ? ((Component)o).transform : null);
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return o;
 		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
@@ -149,10 +132,6 @@ namespace UnityEngine {
 			return null;
 		}
 		public T GetComponent<T>() { Component c = GetComponent(typeof(T)); return c == null ? default(T) : (T)(object)c; }
-		public Component GetComponent(string typeName) {
-			foreach (Component c in components) if (c.GetType().Name == typeName && !c.destroyed) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
@@ -171,13 +150,6 @@ namespace UnityEngine {
 				if (includeInactive || go.activeInHierarchyIgnoringAsset) r.AddRange(go.GetComponents<T>());
 			return r.ToArray();
 		}
-		public T GetComponentInParent<T>() {
-			for (Transform t = _transform; t != null; t = t.parentRef) {
-				T c = t.gameObjectRef.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
@@ -188,11 +160,7 @@ namespace UnityEngine {
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			foreach (GameObject go in Engine.Walk(this)) if (go.activeInHierarchy) go.SendMessage(methodName, null, SendMessageOptions.DontRequireReceiver);
-		}
 
-		public bool CompareTag(string t) { return tag == t; }
 
 		public static GameObject Find(string name) {
 			if (name.Contains("/")) {
@@ -232,10 +200,8 @@ namespace UnityEngine {
 		public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObjectRef.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectRef.SendMessage(methodName, value, options); }
-		public bool CompareTag(string t) { return gameObjectRef.tag == t; }
 
 		// Unity 4 shortcut properties that the game still calls.
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }

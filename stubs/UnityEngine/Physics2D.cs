@@ -19,8 +19,6 @@ namespace UnityEngine {
 			names.Add(name);
 			return names.Count - 1;
 		}
-		public static string LayerToName(int layer) { return layer < names.Count ? names[layer] : ""; }
-		public static int GetMask(params string[] layerNames) { return layerNames.Aggregate(0, (m, n) => m | (1 << NameToLayer(n))); }
 	}
 
 	public class Collider2D : Behaviour {
@@ -36,7 +34,6 @@ namespace UnityEngine {
 			}
 		}
 		internal virtual Vector2 LocalSize { get { return Vector2.zero; } }
-		public bool OverlapPoint(Vector2 p) { Bounds b = bounds; return p.x >= b.min.x && p.x <= b.max.x && p.y >= b.min.y && p.y <= b.max.y; }
 	}
 	public class BoxCollider2D : Collider2D {
 		public Vector2 size = Vector2.one;

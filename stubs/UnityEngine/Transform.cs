@@ -46,9 +46,6 @@ namespace UnityEngine {
 			Vector3 s = lossyScale;
 			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Transform parent { get { return parentRef; } set { SetParent(value, true); } }
 		public Transform root { get { Transform t = this; while (t.parentRef != null) t = t.parentRef; return t; } }
@@ -58,7 +55,6 @@ namespace UnityEngine {
 		public void SetSiblingIndex(int i) { if (parentRef == null) return; parentRef.children.Remove(this); parentRef.children.Insert(Math.Min(i, parentRef.children.Count), this); }
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { if (parentRef != null) SetSiblingIndex(parentRef.children.Count); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentRef) if (t == p) return true; return false; }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays) {

@@ -65,11 +65,6 @@ namespace UnityEngine.Events {
 namespace UnityEngine.EventSystems {
 	public interface IEventSystemHandler { }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
 	public class EventSystem : MonoBehaviour {
 		static EventSystem current_;
@@ -118,18 +113,12 @@ namespace UnityEngine.UI {
 
 	public class Graphic : UIBehaviour {
 		public Color color = Color.white;
-		public bool raycastTarget = true;
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
 	}
 	public class MaskableGraphic : Graphic { }
 	public class Image : MaskableGraphic {
-		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite;
-		public Type type;
-		public float fillAmount = 1f;
-		public bool preserveAspect;
 		public float preferredHeight { get { return sprite != null ? sprite.rect.height : 0; } }
-		public void SetNativeSize() { }
 	}
 	public class Text : MaskableGraphic {
 		public string text = "";
@@ -173,14 +162,10 @@ namespace UnityEngine.UI {
 				onValueChanged.Invoke(v);
 			}
 		}
-		public float normalizedValue { get { return maxValue == minValue ? 0 : (value - minValue) / (maxValue - minValue); } }
 	}
 	public class ScrollRect : UIBehaviour {
 		public bool horizontal = true;
-		public bool vertical = true;
 		public bool inertia = true;
-		public RectTransform content;
 		public float horizontalNormalizedPosition;
-		public float verticalNormalizedPosition;
 	}
 }
