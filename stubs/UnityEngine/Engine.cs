@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop: MonoBehaviour messages in Unity's order (Awake, OnEnable, Start,
-// FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy), coroutines, Invoke, Destroy at the end of
+// FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy), coroutines, Destroy at the end of
 // the frame, scene loads, Time, Application and Debug. Engine is the host-facing part: the host and
 // the tests call Engine.RunFrames / RunSeconds to run frames.
 using System;
@@ -11,23 +11,14 @@ using System.Reflection;
 namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started, enableCalled;
-		internal Dictionary<string, float> invokes = new Dictionary<string, float>();
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, routine); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
-		public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, methodName); }
-		public void StopAllCoroutines() { Engine.StopCoroutine(this, (object)null); }
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
+		public void StopAllCoroutines() { Engine.StopAllCoroutines(this); }
 	}
 
 	public class YieldInstruction { }
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
-		internal string methodName;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;
 		internal int yieldFrame;
@@ -96,11 +87,8 @@ namespace UnityEngine {
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
-		static readonly List<Invocation> invocations = new List<Invocation>();
 		static readonly List<KeyValuePair<string, AsyncOperation>> pendingScenes = new List<KeyValuePair<string, AsyncOperation>>();
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
-
-		class Invocation { public MonoBehaviour owner; public string method; public float time; public float rate; }
 
 		public static void RunFrame(float dt = 1f / 60f) {
 			Time.frameCount++;
@@ -122,7 +110,6 @@ namespace UnityEngine {
 			CallStarts();
 			foreach (MonoBehaviour b in Live()) Call(b, "Update");
 			RunCoroutines(false);
-			RunInvokes();
 			if (Tick != null) Guard(() => Tick(scaled, dt));
 			foreach (MonoBehaviour b in Live()) Call(b, "LateUpdate");
 			RunCoroutines(true);
@@ -143,7 +130,7 @@ namespace UnityEngine {
 		// Drops every object and all state (tests start from a clean engine).
 		public static void Reset() {
 			foreach (GameObject r in roots.ToArray()) MarkDestroyed(r);
-			roots.Clear(); behaviours.Clear(); coroutines.Clear(); pendingDestroy.Clear(); invocations.Clear(); pendingScenes.Clear();
+			roots.Clear(); behaviours.Clear(); coroutines.Clear(); pendingDestroy.Clear(); pendingScenes.Clear();
 			ScenesRequested.Clear(); OpenedUrls.Clear(); LogLines.Clear(); Exceptions.Clear();
 			QuitRequested = false;
 			SceneLoaded = null;
@@ -265,7 +252,6 @@ namespace UnityEngine {
 				if (b.awoken) Call(b, "OnDestroy");
 				behaviours.Remove(b);
 				coroutines.RemoveAll(co => co.owner == b);
-				invocations.RemoveAll(i => i.owner == b);
 			}
 			c.destroyed = true;
 		}
@@ -316,7 +302,7 @@ namespace UnityEngine {
 		// ---- coroutines ----
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine) {
 			if (routine == null) return null;
-			Coroutine co = new Coroutine { owner = owner, root = routine };
+			Coroutine co = new Coroutine { owner = owner };
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Step(co);
@@ -360,25 +346,7 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static void StopCoroutine(MonoBehaviour owner, object which) {
-			coroutines.RemoveAll(co => co.owner == owner && (which == null || co == which || co.root == which
-				|| (which is string && co.root.GetType().Name.Contains("<" + (string)which + ">"))));
-		}
-
-		// ---- Invoke ----
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate) {
-			invocations.Add(new Invocation { owner = owner, method = method, time = Time.time + time, rate = rate });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method) {
-			invocations.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-		}
-		static void RunInvokes() {
-			foreach (Invocation i in invocations.ToArray()) {
-				if (i.time > Time.time + 1e-5f) continue;
-				if (i.rate < 0) invocations.Remove(i); else i.time += Math.Max(i.rate, 1e-4f);
-				if (!i.owner.destroyed && i.owner.gameObjectRef.activeInHierarchy) Call(i.owner, i.method);
-			}
-		}
+		internal static void StopAllCoroutines(MonoBehaviour owner) { coroutines.RemoveAll(co => co.owner == owner); }
 
 		// ---- scenes ----
 		internal static AsyncOperation RequestScene(string name, bool additive) {
