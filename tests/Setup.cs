@@ -14,6 +14,9 @@ public abstract class GameTest : IDisposable {
 		Engine.Reset();
 		Engine.EchoLog = false;
 		PlayerPrefs.FilePath = prefsFile;
+		// A new app starts with no secondary dialogs registered; the static list would otherwise
+		// carry an earlier test's destroyed dialogs, which its interface-typed null check cannot see.
+		typeof(MenuManager).GetField("secondaryDialog", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 	}
 
 	public void Dispose() {
