@@ -81,7 +81,7 @@ public class CharacterInfoTests : GameTest {
 		Assert.Single(voice.played, c => c.name == "sfxPassengerGeneralFemale_1");
 
 		Engine.RunFrame();
-		Press(card.gameObject, 0); // "Close"
+		card.transform.Find("Close").GetComponent<Button>().onClick.Invoke();
 		Engine.RunFrame();
 		Assert.True(card == null);
 		Assert.Equal("DialogDimmerFadeOut", stage.dialogAnimator.currentState);

@@ -51,12 +51,10 @@ public class SocialTests : GameTest {
 	[Fact]
 	public void SharingLoggedOutStartsALoginAndTheOpenedSessionPostsTheCharacter() {
 		_ = PlayerDataManager.Instance; // made at launch; it builds the game's tables
-		CharacterInfoPanel card = new GameObject("CI").AddComponent<CharacterInfoPanel>();
-		card.characterId = 5;
-		ButtonSocialShare share;
-		Button button = MakeButton("ShareFacebook", out share);
-		share.charInfoPanel = card;
-		share.network = SocialNetwork.FACEBOOK;
+		// The card as the album and "New Discovery!" open it; its own share button.
+		GameObject card = MojoHelper.Instance.createGameObjectPrefab("Prefabs/CharacterInfoModals/CI", null);
+		card.GetComponent<CharacterInfoPanel>().initInfo(5);
+		Button button = card.GetComponentInChildren<ButtonSocialShare>().GetComponent<Button>();
 		string name = GameConfig.characterDictionary[5].charName;
 
 		button.onClick.Invoke();
