@@ -46,6 +46,7 @@ public class DialogManager : MonoBehaviour
         if (instance)
         {
             Destroy(this.gameObject);
+            return;
         }
 
         instance = this;
@@ -92,9 +93,6 @@ public class DialogManager : MonoBehaviour
 				return null;
 			}
 
-			//	Add custom event to stack
-			dialogBoxSingleEventList.Add( eventHandler );
-
 			// instantiate
 			var go = MojoHelper.Instance.createGameObjectPrefab( "Prefabs/DialogModals/" + prefabName, anchor.transform);
 			go.transform.localScale = Vector3.one;
@@ -111,6 +109,9 @@ public class DialogManager : MonoBehaviour
 			// Hiding runs before the push, so only the earlier dialogs are deactivated and the new
 			// one stays visible.
 			hideAllDialogs();
+
+			//	Add custom event to stack
+			dialogBoxSingleEventList.Add( eventHandler );
 
 			// push to stack
 			dialogStack.Add( go );
@@ -131,9 +132,6 @@ public class DialogManager : MonoBehaviour
 			if(anchor == null) {
 				return null;
 			}
-
-			//	Add custom event to stack
-			dialogBoxDualEventList.Add( eventHandler );
 
 			// instantiate
 			var go			= MojoHelper.Instance.createGameObjectPrefab( "Prefabs/DialogModals/" + prefabName, anchor.transform);
@@ -165,6 +163,7 @@ public class DialogManager : MonoBehaviour
 
 			// push to stack
 			hideAllDialogs();
+			dialogBoxDualEventList.Add( eventHandler );
 			dialogStack.Add( go );
 
 			return go;
@@ -359,7 +358,10 @@ public class DialogManager : MonoBehaviour
                     }
                     // While a dialog is shown, the dialog root blocks raycasts so input cannot
                     // reach the UI behind it.
-                    dialogRootCanvasGroup.blocksRaycasts = true;
+                    if (dialogRootCanvasGroup != null)
+                    {
+                        dialogRootCanvasGroup.blocksRaycasts = true;
+                    }
                 }
                 else
                 {
@@ -369,7 +371,10 @@ public class DialogManager : MonoBehaviour
                     {
                         searchForCanvasGroup();
                     }
-                    dialogRootCanvasGroup.blocksRaycasts = false;
+                    if (dialogRootCanvasGroup != null)
+                    {
+                        dialogRootCanvasGroup.blocksRaycasts = false;
+                    }
                 }
             }
         }

@@ -21,11 +21,11 @@ public class GenericContentRootChecker : MonoBehaviour {
 
 	private void MenuActive() {
 		// DontRequireReceiver keeps roots without a handler from logging errors; if no "Scene
-		// Root" child was found, sceneRoot is null here.
-		sceneRoot.SendMessage("MenuActive", SendMessageOptions.DontRequireReceiver);
+		// Root" child was found, sceneRoot is null here and nothing is forwarded.
+		if(sceneRoot != null) sceneRoot.SendMessage("MenuActive", SendMessageOptions.DontRequireReceiver);
 	}
 
 	private void MenuHide() {
-		sceneRoot.SendMessage("MenuHide", SendMessageOptions.DontRequireReceiver);
+		if(sceneRoot != null) sceneRoot.SendMessage("MenuHide", SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -252,6 +252,9 @@ public class MenuManager : MonoBehaviour {
 		if (this.newMenuTween != null) {
 			this.newMenuTween.Complete();
 		}
+		if (this.fadeSeq != null) {
+			this.fadeSeq.Complete();
+		}
 		bool isAddFirst = false;
 		if (triggerButton==null) {
 			triggerButton = this.getButtonForMenuRoot(key);
@@ -296,10 +299,11 @@ public class MenuManager : MonoBehaviour {
 			return;
 		}
 		bool isAddFirst = false;
-		// When the history starts empty only menuBreadCrumb gets the key, which leaves
-		// navButtonBreadCrumb one entry shorter.
+		// With an empty history the key is pushed here and isAddFirst skips the duplicate push at
+		// the end.
 		if (this.menuBreadCrumb.Count<=0) {
 			this.menuBreadCrumb.Add(key);
+			this.navButtonBreadCrumb.Add(key);
 			isAddFirst = true;
 		}
 		if (this.menuBreadCrumb[this.menuBreadCrumb.Count-1]==key && !isAddFirst) {
@@ -411,6 +415,9 @@ public class MenuManager : MonoBehaviour {
 		}
 		if (this.newMenuTween != null) {
 			this.newMenuTween.Complete();
+		}
+		if (this.fadeSeq != null) {
+			this.fadeSeq.Complete();
 		}
 		string menuKey = this.menuBreadCrumb[this.menuBreadCrumb.Count-2];
 		// The highlight comes from navButtonBreadCrumb, which must be at least as long as

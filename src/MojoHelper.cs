@@ -19,10 +19,9 @@ public class MojoHelper : MonoBehaviour {
 	}
 
 	void Awake() {
-		// Destroy takes effect at the end of the frame, and instance is still reassigned to this
-		// duplicate.
+		// A duplicate destroys itself (at the end of the frame) and leaves instance on the first.
 		if(instance) Destroy(gameObject);
-		instance = this;
+		else instance = this;
 		pdm = PlayerDataManager.Instance;
 	}
 

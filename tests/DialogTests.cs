@@ -128,6 +128,34 @@ public class DialogTests : GameTest {
 	}
 
 	[Fact]
+	public void ASecondManagerLeavesTheFirstWithItsDialogs() {
+		BuildScene();
+		DialogManager.Instance.showMessage("Kept", "body");
+		DialogManager first = DialogManager.Instance;
+		new GameObject("DialogManager2").AddComponent<DialogManager>();
+		Engine.RunFrame();
+		Assert.Same(first, DialogManager.Instance);
+		Assert.Equal("Kept", Title(Top()));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void DialogsUnderAnotherAnchorWithoutADialogRootShowAndClose() {
+		GameObject anchor = new GameObject("PopupRoot") { tag = "Popup Root" };
+		dimmer = new GameObject("Dimmer") { tag = "DialogDimmer" }.AddComponent<Animator>();
+		bool closed = false;
+		DialogManager.Instance.showMessage("Popup", "body", "Popup Root", () => closed = true);
+		GameObject single = Top();
+		Assert.Same(anchor.transform, single.transform.parent);
+		Assert.Contains("FadeIn", dimmer.triggers);
+		Click(single, 0);
+		Assert.True(closed);
+		Assert.Equal(0, DialogManager.Instance.getDialogCount());
+		Assert.Contains("FadeOut", dimmer.triggers);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void HarmlessMistakesDoNothing() {
 		BuildScene();
 		Assert.False(DialogManager.Instance.closeTopMostDialog());

@@ -122,6 +122,36 @@ public class MenuTests : GameTest {
 	}
 
 	[Fact]
+	public void ABarButtonTappedWhileMenusLoadKeepsBothHistoriesInStep() {
+		FtueDone();
+		MenuScene scene = new MenuScene(Fill);
+		Engine.RunFrame();
+		scene.buttons["stageMenu"].onClick.Invoke();
+		scene.Load();
+		Assert.Equal(new[] { "stageMenu", "titleMenu" }, scene.manager.menuBreadCrumb);
+		Assert.Equal(new[] { "stageMenu", "titleMenu" }, scene.manager.navButtonBreadCrumb);
+		Escape();
+		Engine.RunSeconds(0.7f);
+		Assert.Equal("stageMenu", scene.Current);
+		Assert.Equal(0f, Y(scene.buttons["stageMenu"]));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ASecondHelperLeavesTheBackKeyHandledOnce() {
+		MenuScene scene = new MenuScene(Fill);
+		scene.Load();
+		new GameObject("MojoHelper2").AddComponent<MojoHelper>();
+		Engine.RunFrame();
+		DialogManager.Instance.showMessage("First", "one");
+		DialogManager.Instance.showMessage("Second", "two");
+		Escape();
+		Assert.Equal(1, DialogManager.Instance.getDialogCount());
+		Assert.Equal("First", DialogManager.Instance.dialogStack[0].GetComponent<DialogBox>().titleLabel.text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void DoubleConfirmButtonGoesOnlyOnYes() {
 		MenuScene scene = new MenuScene(Fill);
 		scene.Load();
