@@ -80,6 +80,11 @@ public class CustomizationMenuManager : MonoBehaviour
 
 	private void OnEnable ()
 	{
+		// Start switches the boxes on the first time; after OnDisable they are switched on here.
+		if (avatarList != null) {
+			avatarSelectorBox.isActivated = true;
+			carriageSelectorBox.isActivated = true;
+		}
 	}
 
 	private void OnDisable ()

@@ -70,14 +70,15 @@ public class TutorialManager : MonoBehaviour
 
 
     /// <summary>
-    /// If an instance already exists, this object is destroyed, but the static Instance still
-    /// switches to the new component.
+    /// If an instance already exists, this object is destroyed and the static Instance keeps the
+    /// existing component.
     /// </summary>
     private void Awake()
     {
         if (instance)
         {
             Destroy(gameObject);
+            return;
         }
 
         instance = this;

@@ -115,6 +115,18 @@ public class CustomizationTests : GameTest {
 	}
 
 	[Fact]
+	public void TheBoxesWorkAgainAfterTheMenuIsDisabledAndEnabled() {
+		PlayerDataManager.Instance.playerData.isFtueComplete = true;
+		Save.itemUnlockAvatar[3] = true;
+		Open();
+		custom.gameObject.SetActive(false);
+		custom.gameObject.SetActive(true);
+		Scroll(custom.avatarIconScrollContainer, 4);
+		Assert.Equal(3, (int) Save.itemEquippedAvatar);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void ListsHoldEightItemsAndStartAtTheEquippedOnes() {
 		PlayerDataManager.Instance.playerData.isFtueComplete = true;
 		Save.itemUnlockAvatar[2] = true;

@@ -240,6 +240,22 @@ public class TutorialTests : GameTest {
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void ASecondTutorialManagerLeavesTheFirstInCharge() {
+		Build(Step("tut-tap", TutorialExitCondition.TAP, "Tap!"));
+		Break("tut-tap", 1, 0);
+		level.Load();
+		Object.Instantiate(tutorial.gameObject, level.root.transform);
+		Assert.Same(tutorial, TutorialManager.Instance);
+		level.EndIntro();
+		level.Swipe(60, 0);
+		RunUntil(Time.time + 1f);
+		Assert.True(Paused);
+		Assert.True(speechPanel.activeSelf);
+		Assert.Equal("Tap!", tutorial.speechBody.text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	void Drive(float dx, float dy) {
 		level.Swipe(dx, dy);
 		RunUntil(Time.time + 1.5f);
