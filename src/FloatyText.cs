@@ -27,7 +27,7 @@ public class FloatyText : MonoBehaviour {
             label[i].color = color;
         }
 
-        textAnimator.Play("FloatyText");
+        textAnimator.Play("FloatyText", -1, 0.0f);
     }
 
     /// <summary>

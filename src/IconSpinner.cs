@@ -27,6 +27,12 @@ public class IconSpinner : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy(){
+		if (tweener != null) {
+			tweener.Kill ();
+		}
+	}
+
 	/// <summary>
 	/// Builds the tween once. Auto-kill is off so the tweener stays reusable after it finishes or
 	/// is paused. With isLoop, SetLoops(-1) repeats forever. FastBeyond360 lets the target angle

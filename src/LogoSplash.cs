@@ -24,10 +24,10 @@ public class LogoSplash : MonoBehaviour {
 
 	public IEnumerator animate() {
 		logoSequence(logoMDA);
-		// Each sequence runs 4.5 s; the second starts 2.5 s later and ends at 7 s, after the 5 s
-		// scene load.
+		// Each sequence runs 4.5 s; the second starts 2.5 s later and ends at 7 s, when the scene
+		// loads.
 		logoSequence(logoDrariVo, 2.5f);
-		yield return new WaitForSeconds(5f);
+		yield return new WaitForSeconds(7f);
 		Application.LoadLevel("main");
 	}
 

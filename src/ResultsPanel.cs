@@ -82,7 +82,7 @@ public class ResultsPanel : MonoBehaviour {
 			// Dims stars and objective labels every time, since the same panel is reused and
 			// completed objectives fade them up to alpha 1.
 			starImage[i].color = new Color(0, 0, 0, 0.27f);
-			objectivesLabel[i].color = new Color(0.64f, 0.58f, 0.58f, 1);
+			objectivesLabel[i].color = new Color(0.64f, 0.58f, 0.58f, 0.27f);
 		}
 		
 

@@ -22,7 +22,7 @@ public class TitleStarPurseLabel : MonoBehaviour {
 
     void FixedUpdate() {
         // Polled each physics step; the cache avoids rebuilding the label string every tick.
-        if (cachedValue != (int)pdm.securePlayerData.coins) {
+        if (pdm != null && pdm.securePlayerData != null && cachedValue != (int)pdm.securePlayerData.coins) {
             refresh();
         }
     }

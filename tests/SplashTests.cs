@@ -3,7 +3,7 @@ using Xunit;
 
 public class SplashTests : GameTest {
 	[Fact]
-	public void LogosSlideAcrossThenMainIsAskedForAfterFiveSeconds() {
+	public void LogosSlideAcrossThenMainIsAskedForAfterSevenSeconds() {
 		GameObject canvas = new GameObject("Canvas");
 		LogoSplash splash = canvas.AddComponent<LogoSplash>();
 		splash.logoDrariVo = new GameObject("logoDrariVo").AddComponent<RectTransform>();
@@ -17,9 +17,9 @@ public class SplashTests : GameTest {
 		Assert.Equal(0f, splash.logoMDA.anchoredPosition.x, 1);
 		Assert.Equal(-1800f, splash.logoDrariVo.anchoredPosition.x, 0);
 
-		RunUntil(4.9f);
+		RunUntil(6.9f);
 		Assert.Empty(Engine.ScenesRequested);
-		RunUntil(5.1f);
+		RunUntil(7.1f);
 		Assert.Equal(new[] { "main" }, Engine.ScenesRequested);
 		Assert.Empty(Engine.Exceptions);
 	}
