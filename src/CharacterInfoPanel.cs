@@ -54,7 +54,7 @@ public class CharacterInfoPanel : MonoBehaviour, SecondaryDialog {
 		}
 
 		AudioClip voClip;
-		if(gc.gender == Gender.MALE) {
+		if(gc != null && gc.gender == Gender.MALE) {
 			voClip = AudioManager.Instance.getAudioBank().getRandomGeneralMale();
 		}else {
 			voClip = AudioManager.Instance.getAudioBank().getRandomGeneralFemale();

@@ -116,6 +116,16 @@ public class CharacterInfoTests : GameTest {
 	}
 
 	[Fact]
+	public void ACardForAnIdNotInTheTableStillSpawnsItsFigure() {
+		PlayerDataManager.Instance.addMessageToQueue("charinfo_autodisplay", 60);
+		LoadStageMenu();
+		PassengerCharacter figure = Card().roamArea.GetComponentInChildren<PassengerCharacter>();
+		Assert.Equal(60, figure.uid);
+		Assert.Equal(new Vector3(1.85f, 1.85f, 1), figure.transform.localScale);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void EachQueuedMessageShowsOnceAndCloseAtTutorialStep2PointsToThePlaza() {
 		PlayerDataManager pdm = PlayerDataManager.Instance;
 		pdm.playerData.currentFtueStep = 2;
