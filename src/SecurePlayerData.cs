@@ -53,6 +53,7 @@ public class SecurePlayerData
 		ObscuredPrefs.SetInt ("itemEquippedAvatar", itemEquippedAvatar);
 		ObscuredPrefs.SetInt ("itemEquippedCarriage", itemEquippedCarriage);
 		ObscuredPrefs.SetInt ("highscore", highscore);
+		ObscuredPrefs.SetInt ("highestUnsubmittedScore", highestUnsubmittedScore);
 
 	
 
@@ -95,6 +96,7 @@ public class SecurePlayerData
 		itemEquippedAvatar = ObscuredPrefs.GetInt ("itemEquippedAvatar");
 		itemEquippedCarriage = ObscuredPrefs.GetInt ("itemEquippedCarriage");
 		highscore = ObscuredPrefs.GetInt ("highscore");
+		highestUnsubmittedScore = ObscuredPrefs.GetInt ("highestUnsubmittedScore");
 		
 
 		// Arrays are reallocated at fixed sizes, so any resized array assigned before load is

@@ -19,6 +19,7 @@ public class SaveDataTests : GameTest {
 		s.stageScore[0] = 3;
 		s.stageUnlocked[1] = true;
 		s.keysObtained = 4;
+		s.highestUnsubmittedScore = 250;
 		s.itemUnlockAvatar[2] = true;
 		pdm.playerData.settingSFX = false;
 		pdm.playerData.currentFtueStep = 5;
@@ -32,7 +33,7 @@ public class SaveDataTests : GameTest {
 		Restart();
 		pdm = PlayerDataManager.Instance;
 		s = pdm.securePlayerData;
-		Assert.Equal(new[] { 120, 3, 4 }, new int[] { s.coins, s.stageScore[0], s.keysObtained });
+		Assert.Equal(new[] { 120, 3, 4, 250 }, new int[] { s.coins, s.stageScore[0], s.keysObtained, s.highestUnsubmittedScore });
 		Assert.True(s.stageUnlocked[1] && s.itemUnlockAvatar[2]);
 		Assert.False(pdm.playerData.settingSFX);
 		Assert.Equal(5, pdm.playerData.currentFtueStep);
