@@ -24,7 +24,7 @@ public class ButtonSocialShare : MonoBehaviour {
 
     public void OnClick() {
 
-        if (network == SocialNetwork.FACEBOOK) {
+        if (network == SocialNetwork.FACEBOOK && charInfoPanel.getGameCharacter() != null) {
             MojoHelper.Log ("Clicked Facebook button. Sending a post for 'I have unlocked " + charInfoPanel.getGameCharacter().charName + "!'");
             SocialNetworkManager.Instance.postGameCharMessage(charInfoPanel.getGameCharacter());
         }

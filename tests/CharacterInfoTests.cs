@@ -122,6 +122,8 @@ public class CharacterInfoTests : GameTest {
 		PassengerCharacter figure = Card().roamArea.GetComponentInChildren<PassengerCharacter>();
 		Assert.Equal(60, figure.uid);
 		Assert.Equal(new Vector3(1.85f, 1.85f, 1), figure.transform.localScale);
+		// Its share button has no character to post.
+		Card().GetComponentInChildren<ButtonSocialShare>().GetComponent<Button>().onClick.Invoke();
 		Assert.Empty(Engine.Exceptions);
 	}
 
