@@ -146,6 +146,8 @@ public class SocialNetworkManager : MonoBehaviour
 	private void loginFailedEvent( P31Error error )
 	{
 		Debug.Log( "Facebook loginFailedEvent(" + error.message + ")" );
+		// The failed login ends the pending post, so a later session does not send it.
+		postGameCharMessageLoginFlowTriggered = false;
 	}
 
 	private void dialogCompletedWithUrlEvent( string url )

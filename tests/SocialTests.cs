@@ -49,7 +49,7 @@ public class SocialTests : GameTest {
 	}
 
 	[Fact]
-	public void SharingLoggedOutStartsALoginAndTheOpenedSessionPostsTheCharacter() {
+	public void SharingLoggedOutStartsALoginAndALoggedInSharePostsTheCharacter() {
 		_ = PlayerDataManager.Instance; // made at launch; it builds the game's tables
 		// The card as the album and "New Discovery!" open it; its own share button.
 		GameObject card = MojoHelper.Instance.createGameObjectPrefab("Prefabs/CharacterInfoModals/CI", null);
@@ -61,18 +61,19 @@ public class SocialTests : GameTest {
 		Assert.Contains(Engine.LogLines, l => l.StartsWith("Facebook loginFailedEvent("));
 		Assert.Empty(FacebookCombo.dialogsShown);
 
+		// The failed login dropped the post: a session opened later posts nothing.
 		FacebookCombo.openSessionForTest(profile);
-		var feed = Assert.Single(FacebookCombo.dialogsShown);
-		Assert.Equal("feed", feed.Key);
-		Assert.Equal("I have unlocked " + name + "!", feed.Value["name"]);
-		Assert.EndsWith("/05.png", feed.Value["picture"]);
-		Assert.EndsWith("?id=5", feed.Value["link"]);
+		Assert.Empty(FacebookCombo.dialogsShown);
 		PlayerData saved = Saved();
 		Assert.Equal(("42", "Ann Tan", "female"), (saved.facebookID, saved.facebookName, saved.facebookGender));
 
 		// Logged in, a share goes straight to the feed dialog.
 		button.onClick.Invoke();
-		Assert.Equal(2, FacebookCombo.dialogsShown.Count);
+		var feed = Assert.Single(FacebookCombo.dialogsShown);
+		Assert.Equal("feed", feed.Key);
+		Assert.Equal("I have unlocked " + name + "!", feed.Value["name"]);
+		Assert.EndsWith("/05.png", feed.Value["picture"]);
+		Assert.EndsWith("?id=5", feed.Value["link"]);
 		Assert.Empty(Engine.Exceptions);
 	}
 
