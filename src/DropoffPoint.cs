@@ -147,7 +147,11 @@ public class DropoffPoint : MonoBehaviour {
 
     void OnTriggerExit2D(Collider2D other)
     {
-        isTriggered = false;
+        // Only the player leaving ends the visit.
+        if (other.gameObject.GetComponent<PlayerMovement>() != null)
+        {
+            isTriggered = false;
+        }
     }
 
     /// <summary>

@@ -532,18 +532,22 @@ public class Passenger : MovableCharacter
 	// collision detection
 	private void OnTriggerEnter2D(Collider2D other)
 	{
-		isTriggered = true;
 		log(gameObject.name + " passenger enter " + other.gameObject.name);
 
+		// Only the player's touch counts; other colliders, such as riders, do not.
 		PlayerMovement p = other.gameObject.GetComponent<PlayerMovement>();
 		if(p != null)
 		{
+			isTriggered = true;
 			player = p;
 		}
 	}
 
 	private void OnTriggerStay2D(Collider2D other)
 	{
+		if(other.gameObject.GetComponent<PlayerMovement>() == null)
+			return;
+
 		isTriggered = true;
 
 		onSingleTap();

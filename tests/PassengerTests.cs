@@ -77,6 +77,18 @@ public class PassengerTests : GameTest {
 		Assert.False(next.isOnboard);
 		Assert.Equal(4, level.player.passenger.Count);
 		Assert.Contains(Bank.sfxCapacityFull, Played);
+		// Parked below the top row, the riders cover the waiting passengers the rickshaw passed; a seat
+		// that comes free there is not taken by them.
+		level.Swipe(0, -40);
+		RunUntil(Time.time + 0.7f);
+		Assert.Equal((4, 2), level.Cell);
+		List<Passenger> waiting = level.game.passengersInitialized.FindAll(p => p != null && !p.isOnboard);
+		Passenger tail = level.player.passenger[3];
+		tail.setHappiness(1f);	// to shorten the wait
+		RunWhile(() => tail != null);
+		RunUntil(Time.time + 0.5f);
+		Assert.Equal(3, level.player.passenger.Count);
+		Assert.All(waiting, p => Assert.False(p.isOnboard));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -138,6 +150,23 @@ public class PassengerTests : GameTest {
 		Assert.True(Time.timeScale < 1f);
 		Engine.RunSeconds(3f);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ADropoffUnlocksItsPickupOncePerVisitWhileTheRickshawWaitsThere() {
+		// Dropoff 1 at (4, 0) unlocks a pickup on its own cell, for dropoff 2 at (0, 2).
+		Level level = new Level();
+		PickupPoint stop = level.Pickup(4, 0, level.Dropoff(0, 2, 2).pointId);
+		stop.showCondition = PickupPoint.ShowCondition.NONE;
+		level.dropoff.pickupPointsToUnlock = new[] { stop.pickupId };
+		Start(level);
+		level.Swipe(40, 0);
+		RunUntil(Time.time + 3f);	// the rider leaves; the one who appears on the rickshaw boards
+		Assert.Equal((4, 0), level.Cell);
+		Assert.Single(level.player.passenger);
+		Assert.Equal(2, level.player.passenger[0].dropoffPoint);
+		Assert.Equal(2, level.game.passengersInitialized.Count);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
