@@ -306,12 +306,9 @@ public class Passenger : MovableCharacter
 				}
 
 				// A rascal's seat timer pauses during freeze time. When it reaches zero, the
-				// rascal leaves without scoring. The disappear sound plays here and again inside
-				// disembarkRickshaw.
+				// rascal leaves without scoring; disembarkRickshaw plays the disappear sound.
 				if(seatHogDuration <= 0)
 				{
-					AudioManager.playOneShot(audioBank.sfxRascalDisappear);
-
 					disembarkRickshaw(player, false, true);
 				}
 			}

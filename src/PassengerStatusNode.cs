@@ -21,11 +21,13 @@ public class PassengerStatusNode : MonoBehaviour {
     private int currentMoodState;
     private Color passengerColorCode;
     private Sequence frameSequence;
+    private Color moodFillColor;
 
 	// Use this for initialization
 	void Start () {
         frame.sprite = emptyNodeFrame;
 		moodIcon.sprite = moodNeutral;
+		moodFillColor = moodFill.color;
 	}
 	
 	// Update is called once per frame
@@ -37,11 +39,13 @@ public class PassengerStatusNode : MonoBehaviour {
     }
     
     public void updateMoodState(int val){
-        // Mood dropped: the flash replaces any running one. Complete first restores the colors it
-        // was tweening before origColor is captured.
+        // Mood dropped: the flash replaces any running one. It is killed and the colors it was
+        // tweening restored (Complete cannot end a looping flash) before origColor is captured.
         if(val < currentMoodState){
             if(frameSequence != null){
-                frameSequence.Complete();
+                frameSequence.Kill(true);
+                frame.color = passengerColorCode;
+                portrait.color = Color.white;
             }
             
             Color origColor = frame.color;
@@ -97,6 +101,10 @@ public class PassengerStatusNode : MonoBehaviour {
                 moodIcon.sprite = moodRascal;
                 frame.color = Color.black;
                 passengerColorCode = Color.black;
+            }else if(moodIcon.sprite == moodRascal){
+                // A slot that showed a rascal goes back to its starting mood look.
+                moodFill.color = moodFillColor;
+                moodIcon.sprite = moodNeutral;
             }
 	        currentMoodState = 3;
 	    }else{

@@ -75,9 +75,8 @@ public class PowerupHappiness : MonoBehaviour {
                 if(happinessPoints > 0){
                     floatTextObj.setAndPlay(getRandomHappyText(), new Color(0.036f, 1f, 0f));
                 }else{
-                    // This builds the text from a value that is already zero or negative, so the
-                    // result has a double sign or reads "-0".
-                    floatTextObj.setAndPlay("-" + happinessPoints + " Happiness", new Color(0.036f, 1f, 0f));                    
+                    // The value is zero or negative and carries its own sign.
+                    floatTextObj.setAndPlay(happinessPoints + " Happiness", new Color(0.036f, 1f, 0f));                    
                 }
                 setIconVisible(false, false);
 

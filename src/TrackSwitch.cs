@@ -61,9 +61,9 @@ public class TrackSwitch : MonoBehaviour {
 
     void OnTriggerExit2D(Collider2D other)
     {
-        // Any exit after the tail has entered sets the flag, even if another collider is the one
-        // leaving.
-        if(isLastPassengerTriggered)
+        // The flag is set when the tail, having entered, leaves again.
+        Passenger p = other.gameObject.GetComponent<Passenger>();
+        if(isLastPassengerTriggered && p != null && p.backPassenger == null)
         {
             forceDestroy();
         }

@@ -78,8 +78,8 @@ public class VipTimer : MonoBehaviour {
             if(sfxAudioSource != null)
             {
                 sfxAudioSource.DOFade(0, 3);
+                isAudioFadeOutPlayed = true;
             }
-            isAudioFadeOutPlayed = true;
         }
     }
 }

@@ -169,4 +169,29 @@ public class PassengerTests : GameTest {
 		Assert.Equal(2, level.game.passengersInitialized.Count);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void ARiderMovingIntoARascalsSlotShowsTheirOwnMood() {
+		// Stage 5 has rascals: one waits at (1, 2) on the bottom row.
+		Level level = new Level(5);
+		level.Point("Rascal", 1, 2).AddComponent<RascalPoint>().clusterId = 1;
+		level.spawn.transform.localRotation = Quaternion.Euler((float) PlayerDirection.DOWN, 0, 0);
+		Start(level);
+		Drive.For(0.7f);
+		Drive.Leg(level, 60, 0, 1.2f);	// the rascal boards
+		Drive.Leg(level, 0, 60, 0.7f);
+		Drive.Leg(level, -60, 0, 1.2f);	// the rider at (2, 0) boards behind them
+		Passenger rascal = level.player.passenger[0];
+		Assert.Equal(PassengerType.RASCAL, rascal.passengerType);
+		Assert.Equal(2, level.player.passenger.Count);
+		PassengerStatusNode slot = level.slots[0];
+		Assert.Same(slot.moodRascal, slot.moodIcon.sprite);
+
+		// When the rascal's seat time runs out the rider moves up into the first slot.
+		RunWhile(() => level.player.passenger.Contains(rascal));
+		Assert.Equal(PassengerType.NORMAL, level.player.passenger[0].passengerType);
+		Assert.NotSame(slot.moodRascal, slot.moodIcon.sprite);
+		Assert.NotEqual(Color.red, slot.moodFill.color);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
