@@ -306,12 +306,9 @@ public class Passenger : MovableCharacter
 				}
 
 				// A rascal's seat timer pauses during freeze time. When it reaches zero, the
-				// rascal leaves without scoring. The disappear sound plays here and again inside
-				// disembarkRickshaw.
+				// rascal leaves without scoring; disembarkRickshaw plays the disappear sound.
 				if(seatHogDuration <= 0)
 				{
-					AudioManager.playOneShot(audioBank.sfxRascalDisappear);
-
 					disembarkRickshaw(player, false, true);
 				}
 			}
@@ -532,18 +529,22 @@ public class Passenger : MovableCharacter
 	// collision detection
 	private void OnTriggerEnter2D(Collider2D other)
 	{
-		isTriggered = true;
 		log(gameObject.name + " passenger enter " + other.gameObject.name);
 
+		// Only the player's touch counts; other colliders, such as riders, do not.
 		PlayerMovement p = other.gameObject.GetComponent<PlayerMovement>();
 		if(p != null)
 		{
+			isTriggered = true;
 			player = p;
 		}
 	}
 
 	private void OnTriggerStay2D(Collider2D other)
 	{
+		if(other.gameObject.GetComponent<PlayerMovement>() == null)
+			return;
+
 		isTriggered = true;
 
 		onSingleTap();
