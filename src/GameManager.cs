@@ -300,6 +300,7 @@ public partial class GameManager : MonoBehaviour {
 
 
 		pickupPointOccupanyAmount = new Dictionary<PickupPoint, int>();
+		passengerGenerationTimer = null;
 		pathManager = PathManager.Instance;
 		pathManager.initGridInfo();
 		score = 0;
@@ -400,6 +401,9 @@ public partial class GameManager : MonoBehaviour {
 			player.transform.position = pathManager.getGridVector(playerStartInfo.gridX, playerStartInfo.gridY);
 		}
 
+	    if (nightMask != null) {
+	        Destroy(nightMask);
+	    }
 	    // Runs after the player lookup above, since the mask is parented to the player.
 	    if (isNightStage) {
 	        nightMask = MojoHelper.Instance.createGameObjectPrefab("Prefabs/Game/NightMask", player.gameObject.transform);

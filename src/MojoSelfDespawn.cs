@@ -22,6 +22,7 @@ public class MojoSelfDespawn : MonoBehaviour {
 
 	protected void OnEnable () {
 		if (particles != null) {
+			this.isDone = false;
 			StartCoroutine(this.isCheck());
 		}
 	}
@@ -53,8 +54,7 @@ public class MojoSelfDespawn : MonoBehaviour {
 			}
 			yield return null;
 		}
-		// isDone is never reset, so a second spawn from the pool despawns as soon as the 0.25 s
-		// wait ends. poolName stays empty unless a subclass sets it.
+		// poolName stays empty unless a subclass sets it.
 		PathologicalGames.InstanceManager.Despawn(this.poolName, this.transform);
 
 	}

@@ -69,6 +69,7 @@ public class MovableCharacter : MonoBehaviour
 
 	protected bool isTeleportBegun = false;
 	protected Tweener tween = null;
+	private float pauseMovementEndTime = 0f;
 		
 	public bool logMessage = false;
 
@@ -388,6 +389,7 @@ public class MovableCharacter : MonoBehaviour
 		for( int i = 0; i < rightSprites.Length; i++ ) rightSprites[i].color = new Color( rightSprites[i].color.r, rightSprites[i].color.g, rightSprites[i].color.b, 0.0f ); 
 		for( int i = 0; i < upSprites.Length; i++ ) upSprites[i].color = new Color( upSprites[i].color.r, upSprites[i].color.g, upSprites[i].color.b, 0.0f ); 
 		for( int i = 0; i < downSprites.Length; i++ ) downSprites[i].color = new Color( downSprites[i].color.r, downSprites[i].color.g, downSprites[i].color.b, 0.0f ); 
+		for( int i = 0; i < idleSprites.Length; i++ ) idleSprites[i].color = new Color( idleSprites[i].color.r, idleSprites[i].color.g, idleSprites[i].color.b, 0.0f ); 
 		for( int i = 0; i < shadowSprites.Length; i++ ) shadowSprites[i].color = new Color( shadowSprites[i].color.r, shadowSprites[i].color.g, shadowSprites[i].color.b, 0.0f ); 
 		isTeleportBegun = true;
 	}
@@ -437,6 +439,7 @@ public class MovableCharacter : MonoBehaviour
 			for( int i = 0; i < rightSprites.Length; i++ ) rightSprites[i].color = new Color( rightSprites[i].color.r, rightSprites[i].color.g, rightSprites[i].color.b, 1.0f ); 
 			for( int i = 0; i < upSprites.Length; i++ ) upSprites[i].color = new Color( upSprites[i].color.r, upSprites[i].color.g, upSprites[i].color.b, 1.0f ); 
 			for( int i = 0; i < downSprites.Length; i++ ) downSprites[i].color = new Color( downSprites[i].color.r, downSprites[i].color.g, downSprites[i].color.b, 1.0f ); 
+			for( int i = 0; i < idleSprites.Length; i++ ) idleSprites[i].color = new Color( idleSprites[i].color.r, idleSprites[i].color.g, idleSprites[i].color.b, 1.0f ); 
 			// Shadows come back at 0.36 alpha, not fully opaque.
 			for( int i = 0; i < shadowSprites.Length; i++ ) shadowSprites[i].color = new Color( shadowSprites[i].color.r, shadowSprites[i].color.g, shadowSprites[i].color.b, 0.36f ); 
 			isTeleportBegun = false;
@@ -458,15 +461,16 @@ public class MovableCharacter : MonoBehaviour
 	public void pauseMovementForSeconds( float secs )
 	{
 		pauseMovement = true;
-		// Each call starts its own coroutine; the earliest to finish clears pauseMovement, even if
-		// a longer pause was requested later.
+		// Each call starts its own coroutine; only the one ending last clears pauseMovement.
+		pauseMovementEndTime = Mathf.Max( pauseMovementEndTime, Time.time + secs );
 		StartCoroutine( pauseMovementCoroutine( secs ) );
 	}
 
 	private IEnumerator pauseMovementCoroutine( float secs )
 	{
+		float endTime = Time.time + secs;
 		yield return new WaitForSeconds( secs );
-		pauseMovement = false;
+		if( endTime >= pauseMovementEndTime ) pauseMovement = false;
 	}
 
 	public virtual void setDirection( PlayerDirection dir )

@@ -37,9 +37,9 @@ public class PathManager : MonoBehaviour {
         //Check if instance already exists and destroy it if true
         if (instance)
         {
-            // Only the GameObject is destroyed here; the assignment below still runs this frame,
-            // so instance is pointed at the duplicate.
+            // The duplicate's GameObject is destroyed and the existing instance is kept.
             Destroy(this.gameObject);
+            return;
         }
 
         //Set instance to this instance

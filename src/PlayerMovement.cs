@@ -734,7 +734,9 @@ public class PlayerMovement : MovableCharacter {
 		}
 		// A newer icon for the same destination replaces the stored one.
 		if (this.hudDropoffOrientationIcons.ContainsKey(destId)) {
-			Destroy(this.hudDropoffOrientationIcons[destId]);
+			if (this.hudDropoffOrientationIcons[destId] != null) {
+				Destroy(this.hudDropoffOrientationIcons[destId].gameObject);
+			}
 			this.hudDropoffOrientationIcons[destId] = gObj;
 		} else {
 			this.hudDropoffOrientationIcons.Add(destId, gObj);

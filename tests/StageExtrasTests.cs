@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PathologicalGames;
 using UnityEngine;
 using Xunit;
 
@@ -161,16 +162,42 @@ public class StageExtrasTests : GameTest {
 		LevelWarp a = Warp(level, 0, 1, 1, 2, PlayerDirection.DOWN);
 		LevelWarp b = Warp(level, 3, 1, 2, 1, PlayerDirection.RIGHT);
 		level.spawn.transform.localRotation = Quaternion.Euler((float) PlayerDirection.DOWN, 0, 0);
+		// The player's standing figure, which stays shown whatever the heading, fades out for the warp.
+		SpriteRenderer idle = new GameObject("Idle").AddComponent<SpriteRenderer>();
+		idle.transform.SetParent(level.player.transform);
+		level.player.objectIdle = idle.gameObject;
 		level.Load();
 		Assert.Equal(a.particle.particle.startColor, b.particle.particle.startColor);
 		level.EndIntro();
 		Drive.Until(() => level.game.warpUsage > 0, 2f);
+		Drive.Until(() => level.player.isInWarp, 1f);
+		Assert.Equal(0f, idle.color.a);
 		Drive.Until(() => level.Cell != (0, 1), 1f);
 		Assert.Equal((3, 1), level.Cell);
+		Assert.Equal(1f, idle.color.a);
 		Assert.Equal(PlayerDirection.RIGHT, level.player.getCurrDirection());
 		Drive.For(1f);
 		Assert.Equal((4, 1), level.Cell);
 		Assert.Equal(1, level.game.warpUsage);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ASelfDespawningEffectSpawnedAgainPlaysItsParticlesOut() {
+		// An effect prefab with a one-second burst, in the unnamed pool the effect despawns to.
+		GameObject efx = new GameObject("Efx");
+		efx.SetActive(false);
+		efx.AddComponent<MojoSelfDespawn>();
+		new GameObject("Burst").AddComponent<ParticleSystem>().transform.SetParent(efx.transform);
+		new GameObject("").AddComponent<SpawnPool>().prefabs.Add(efx.transform);
+		for (int i = 0; i < 2; i++) {
+			GameObject go = MojoHelper.Instance.createGameObjectPrefabFromPool("Efx", "");
+			go.GetComponentInChildren<ParticleSystem>().Play();
+			Drive.For(0.9f);
+			Assert.True(go.activeSelf);
+			Drive.For(0.2f);
+			Assert.False(go.activeSelf);
+		}
 		Assert.Empty(Engine.Exceptions);
 	}
 

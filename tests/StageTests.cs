@@ -72,6 +72,50 @@ public class StageTests : GameTest {
 		Assert.Equal(new Vector3(10.5f, 3.5f, 0), PathManager.Instance.getGridVector(0, 1));
 		Assert.Equal(Vector3.zero, PathManager.Instance.getGridVector(1, 1));
 		Assert.Equal(Vector3.zero, PathManager.Instance.getGridVector(2, 0));
+
+		// A second manager waking (as one in a scene would) is dropped; the built grid stays.
+		new GameObject("PathManager").AddComponent<PathManager>();
+		Engine.RunFrame();
+		Assert.Equal(new Vector3(11.5f, 4.5f, 0), PathManager.Instance.getGridVector(1, 0));
+	}
+
+	[Fact]
+	public void ANewerDropoffArrowForADestinationReplacesTheOldOne() {
+		Level level = new Level();
+		level.Load();
+		GameObject[] arrows = new GameObject[2];
+		for (int i = 0; i < 2; i++) {
+			arrows[i] = MojoHelper.Instance.createGameObjectPrefabFromPool("HudDropOffOrientationIcon", "GamePool", level.player.transform);
+			HudDropOffOrientationIcon icon = arrows[i].GetComponent<HudDropOffOrientationIcon>();
+			icon.targetDropOff = level.dropoff.transform;
+			level.player.setDropOffOrientationHudIconTracker(1, true, icon);
+		}
+		Engine.RunFrame();
+		Assert.True(arrows[0] == null);
+		Assert.True(arrows[1] != null);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AReplayBringsNoReplacementPassengersFromTheGameBefore() {
+		// Stage 0 keeps one passenger waiting; a second pickup on the top row gives a replacement
+		// somewhere to appear.
+		Level level = new Level();
+		level.Pickup(3, 0, 1);
+		level.Load();
+		level.EndIntro();
+		level.Swipe(60, 0);
+		RunUntil(Time.time + 1.5f);
+		Assert.Single(level.game.passengersInitialized);
+		level.player.stamina = 0;
+		Engine.RunFrame();
+		Assert.True(level.game.isGameOver);
+
+		level.game.newGame();
+		level.EndIntro();
+		RunUntil(Time.time + 12f);
+		Assert.Single(level.game.passengersInitialized);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
