@@ -51,7 +51,7 @@ public class PassengerStatusNode : MonoBehaviour {
             Color origColor = frame.color;
             // Above 1 the frame and portrait flash once over 1.5 s; at 1 or below the flash loops
             // forever as a warning.
-            if(val > 1){
+            if(val > (int) PassengerMoodState.ANGRY){
                 frameSequence = DOTween.Sequence();
                 frameSequence.Insert(0f, frame.DOColor(Color.white, 0.5f));
                 frameSequence.Insert(0.5f, frame.DOColor(origColor, 1f));
@@ -106,14 +106,14 @@ public class PassengerStatusNode : MonoBehaviour {
                 moodFill.color = moodFillColor;
                 moodIcon.sprite = moodNeutral;
             }
-	        currentMoodState = 3;
+	        currentMoodState = (int) PassengerMoodState.HAPPY;
 	    }else{
             portrait.color = Color.white;
             portrait.gameObject.SetActive(false);            
             frame.sprite = emptyNodeFrame;
             frame.color = new Color(1f,1f,1f,1f);
             moodMeter.gameObject.SetActive(false);
-			currentMoodState = 3;
+			currentMoodState = (int) PassengerMoodState.HAPPY;
         }
 
         
