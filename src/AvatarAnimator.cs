@@ -22,11 +22,11 @@ public class AvatarAnimator : MonoBehaviour
 	{
 		pdm = PlayerDataManager.Instance;
 		if (this.spriteRenderer == null) {
-			this.spriteRenderer = this.gameObject.GetComponent<SpriteRenderer>() as SpriteRenderer;
+			this.spriteRenderer = this.gameObject.GetComponent<SpriteRenderer>();
 		}
 		
 		if (this.image == null) {
-			this.image = this.gameObject.GetComponent<Image>() as Image;
+			this.image = this.gameObject.GetComponent<Image>();
 		}
 
 		// Sprites must load before frame 0 is applied or the arrays would still be null.

@@ -70,7 +70,7 @@ public class HudPickUpOrientationIcon : MonoBehaviour {
             
             // If the ray misses, ray_hit_dist is left at 0 and the icon is placed at the
             // destination itself.
-            bool somethingHit = camBounds.IntersectRay(ray, out ray_hit_dist);
+            camBounds.IntersectRay(ray, out ray_hit_dist);
                        
             Vector3 intersectionPoint = ray.GetPoint(ray_hit_dist);
             

@@ -219,7 +219,7 @@ public class Passenger : MovableCharacter
 				isFrozen = false;
 
 				// reset alpha to solid
-				DG.Tweening.TweenExtensions.Kill(frozenSeq, false);
+				frozenSeq.Kill(false);
 				SpriteRenderer idleSprite = charAnimatorIdle.gameObject.GetComponent<SpriteRenderer>();
 				idleSprite.color = Color.white;
 			}
