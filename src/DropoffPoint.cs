@@ -173,8 +173,8 @@ public class DropoffPoint : MonoBehaviour {
 
         textInstance.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 1.3f);
 
-        FloatyText eft = textInstance.GetComponent<FloatyText>();
-        eft.setAndPlay("$<color=#f1ff00>" + score + "</color>", Color.white);
+        FloatyText floatyText = textInstance.GetComponent<FloatyText>();
+        floatyText.setAndPlay("$<color=#f1ff00>" + score + "</color>", Color.white);
 
         TransformConstraint cons = textInstance.GetComponent<TransformConstraint>();
         if (cons == null)

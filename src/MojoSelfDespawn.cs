@@ -23,7 +23,7 @@ public class MojoSelfDespawn : MonoBehaviour {
 	protected void OnEnable () {
 		if (particles != null) {
 			this.isDone = false;
-			StartCoroutine(this.isCheck());
+			StartCoroutine(this.checkIfDone());
 		}
 	}
 
@@ -32,7 +32,7 @@ public class MojoSelfDespawn : MonoBehaviour {
 	
 	}
 
-	IEnumerator isCheck() {
+	IEnumerator checkIfDone() {
 		// Waits 0.25 s first so that particle systems that have only just started are not counted
 		// as finished.
 		yield return new WaitForSeconds(0.25f);

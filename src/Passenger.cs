@@ -749,9 +749,9 @@ public class Passenger : MovableCharacter
 			Destroy(gameObject);
 	}
 
-	public void setDropoffMarker(DropOffDestination obj)
+	public void setDropoffMarker(DropOffDestination marker)
 	{
-		dropOffPointIcon = obj;
+		dropOffPointIcon = marker;
 	}
 
 	/// <summary>
