@@ -50,8 +50,7 @@ public class TitleCharacterPurseLabel : MonoBehaviour {
 		}
 
 		// Only the count is displayed; the total 50 is fixed text.
-		string str = ((int)finalValue).ToString();
-		purseLabel.text = str + "/50";
+		purseLabel.text = finalValue.ToString() + "/50";
 
 		cachedValue = finalValue;
 	}
