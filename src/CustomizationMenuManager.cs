@@ -37,8 +37,8 @@ public class CustomizationMenuManager : MonoBehaviour
 		loadCustomizationOptions ();
 
 		// Eight screens per list, matching the eight nodes created in loadCustomizationOptions.
-		avatarIconScrollContainer.Screens = 8;
-		carriageIconScrollContainer.Screens = 8;
+		avatarIconScrollContainer.Screens = GameConfig.TOTAL_DRIVER_SKINS;
+		carriageIconScrollContainer.Screens = GameConfig.TOTAL_CARRIAGE_SKINS;
 
 		// Screens are 1-based while item ids are 0-based, so equipped item 0 starts on screen 1.
 		avatarIconScrollContainer.StartingScreen = pdm.securePlayerData.itemEquippedAvatar + 1;
@@ -97,14 +97,14 @@ public class CustomizationMenuManager : MonoBehaviour
 	{
 		// Assumes both lists already hold eight nodes from Start; earlier use indexes an empty
 		// list.
-		for (int i = 0; i < 8; i++) {
+		for (int i = 0; i < GameConfig.TOTAL_DRIVER_SKINS; i++) {
 			if (!pdm.isAvatarUnlocked (i)) {
 				avatarList [i].itemImage.color = Color.black;
 			} else {
 				avatarList [i].itemImage.color = Color.white;
 			}
 		}
-		for (int i = 0; i < 8; i++) {
+		for (int i = 0; i < GameConfig.TOTAL_CARRIAGE_SKINS; i++) {
 			if (!pdm.isCarriageUnlocked (i)) {
 				carriageList [i].itemImage.color = Color.black;
 			} else {
@@ -120,7 +120,7 @@ public class CustomizationMenuManager : MonoBehaviour
 		}
 
 		//load avatar characters
-		for (int i = 0; i < 8; i++) {
+		for (int i = 0; i < GameConfig.TOTAL_DRIVER_SKINS; i++) {
 			GameObject scrollObj = MojoHelper.Instance.createGameObjectPrefab ("Prefabs/UI/AvatarItemButton", avatarIconScrollContainer.ScreensContainer);
 			scrollObj.name = "scrollcontent_" + i;
 			AvatarSelectorNode node = scrollObj.GetComponentInChildren<AvatarSelectorNode> ();
@@ -137,7 +137,7 @@ public class CustomizationMenuManager : MonoBehaviour
 		}
 
 		//load carriage skins
-		for (int i = 0; i < 8; i++) {
+		for (int i = 0; i < GameConfig.TOTAL_CARRIAGE_SKINS; i++) {
 			GameObject scrollObj = MojoHelper.Instance.createGameObjectPrefab ("Prefabs/UI/AvatarItemButton", carriageIconScrollContainer.ScreensContainer);
 			scrollObj.name = "scrollcontent_" + i;
 			AvatarSelectorNode node = scrollObj.GetComponentInChildren<AvatarSelectorNode> ();
