@@ -200,7 +200,7 @@ public class TitleCoverManager : MonoBehaviour {
         List<int> allowedCharacter = new List<int>();
 
         // Protagonist ID will be 1000 in this list.
-        for (int i = 0; i < 1; i++) {
+        for (int i = 0; i < GameConfig.TOTAL_GENERIC_PASSENGERS; i++) {
             // Ids from 1000 up sit clear of the unlock array indices, which start at 0.
             allowedCharacter.Add(1000 + i);
         }
