@@ -110,7 +110,7 @@ public class Passenger : MovableCharacter
 		else if(passengerType == PassengerType.RASCAL)
 		{
 			// Only rascals get a seat hog time. Their happiness stays 0 and is never used.
-			seatHogDuration = 20f;
+			seatHogDuration = GameConfig.RASCAL_SEAT_HOG_DURATION;
 		}
 
 		// A passenger spawned already on board starts facing the same way as the one in front.

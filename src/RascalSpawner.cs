@@ -157,7 +157,7 @@ public partial class RascalSpawner : MonoBehaviour {
         r.setBoarding(false);
         r.frontPassenger = null;
         r.backPassenger = null;
-        r.seatHogDuration = 20;
+        r.seatHogDuration = GameConfig.RASCAL_SEAT_HOG_DURATION;
         
         if(rascalCluster == null){
             // With no cluster given, the lookup goes through the uid; it throws if the passenger
