@@ -841,7 +841,7 @@ public partial class GameManager : MonoBehaviour {
 
 		passengerIdsToPickFrom = new List<string>();
 		// Only one regular id, "1000", is added; "D3" pads the counter to three digits.
-		for(int a = 0; a < 1; a++) {
+		for(int a = 0; a < GameConfig.TOTAL_GENERIC_PASSENGERS; a++) {
 			passengerIdsToPickFrom.Add("1" + a.ToString("D3"));
 		}
 
@@ -1000,7 +1000,7 @@ public partial class GameManager : MonoBehaviour {
 					float hog = player.passenger[a].seatHogDuration;
 					// A rascal's hog duration is shown against a 20-unit scale, so 10 fills half
 					// the meter.
-					passengerStatusNode[a].moodMeter.value = hog/20f;
+					passengerStatusNode[a].moodMeter.value = hog/GameConfig.RASCAL_SEAT_HOG_DURATION;
 					passengerStatusNode[a].moodFill.color = Color.red;
 					passengerStatusNode[a].moodIcon.sprite = passengerStatusNode[a].moodRascal;
 				}
