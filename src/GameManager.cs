@@ -746,12 +746,12 @@ public partial class GameManager : MonoBehaviour {
 			} else {
 				int index = UnityEngine.Random.Range(0, passengerIdsToPickFrom.Count);
 				passengerId = passengerIdsToPickFrom[index];
-				int ppi = 1000;
-				// If parsing fails ppi becomes 0, which also removes the id from the pool.
-				int.TryParse(passengerIdsToPickFrom[index], out ppi);
+				int parsedId = 1000;
+				// If parsing fails parsedId becomes 0, which also removes the id from the pool.
+				int.TryParse(passengerIdsToPickFrom[index], out parsedId);
 				// Ids below 1000 are unlocked characters and are drawn at most once per session;
 				// the "1000" regular id stays in the pool and can repeat.
-				if(ppi < 1000) {
+				if(parsedId < 1000) {
 					passengerIdsToPickFrom.RemoveAt(index);
 				}
 			}
@@ -1124,7 +1124,6 @@ public partial class GameManager : MonoBehaviour {
 
 	private int revealVipPassenger2() {
 		int retCode = -1;
-		int vcvStatus = -1;
 
 		//return if no space on max waiting queue (special case when max waiting passengers are 1 and vip is awaiting)
 		if(this.currentVisibleWaitingPassengers >= this.maxWaitingPassengers) {
@@ -1142,7 +1141,7 @@ public partial class GameManager : MonoBehaviour {
 		if(passengerTransportedTotalValue >= this.objective1 && this.totalPassengersExpended >= this.totalFetchablePassengers-1) {
 			//generate vip: only if vip has not created
 			if(!isVipCreated) {
-				vcvStatus = 1;
+				retCode = 1;
 
 				//create vip
 				generateNextPassenger(null, true, false, null, true, vipRickshawStayTimer);
@@ -1151,13 +1150,12 @@ public partial class GameManager : MonoBehaviour {
 				this.currentVisibleWaitingPassengers++;
 			} else {
 				//ignore create vip
-				vcvStatus = 3;
+				retCode = 3;
 			}
 		} else {
-			vcvStatus = 2;
+			retCode = 2;
 		}
 
-		retCode = vcvStatus;
 		return retCode;
 	}
 
@@ -1290,17 +1288,17 @@ public partial class GameManager : MonoBehaviour {
 			if(!progressBarCrossIcon.ContainsKey(totalPassengersExpended-1) && (totalPassengersExpended-1) < this.gameProgressIcon.Count) {
 				Transform progBarIcon = this.gameProgressIcon[totalPassengersExpended-1].gameObject.transform;
 
-				GameObject gpll = MojoHelper.Instance.createGameObjectPrefab("Prefabs/UI/GameProgressBarCrossIcon", this.objectiveBarIconOverlayNode.transform);
-				Image gpIconX = gpll.GetComponent<Image>();
+				GameObject crossIconObj = MojoHelper.Instance.createGameObjectPrefab("Prefabs/UI/GameProgressBarCrossIcon", this.objectiveBarIconOverlayNode.transform);
+				Image gpIconX = crossIconObj.GetComponent<Image>();
 				gpIconX.transform.localScale = new Vector3(5f, 5f, 5f);
 				progressBarCrossIcon.Add(totalPassengersExpended-1, gpIconX);
 
 				//convert world pos to uipos https://answers.unity.com/questions/799616/unity-46-beta-19-how-to-convert-from-world-space-t.html https://answers.unity.com/questions/990823/world-space-to-ui-position.html
-				Vector3 worldPos = this.mainCamFollow.cam.WorldToViewportPoint(p.transform.position);
+				Vector3 viewportPos = this.mainCamFollow.cam.WorldToViewportPoint(p.transform.position);
 				// Viewport coordinates run 0 to 1, so multiplying by the canvas pixel size gives a
 				// canvas position.
-				float x = uiCanvas.pixelRect.width * worldPos.x;
-				float y = uiCanvas.pixelRect.height * worldPos.y;
+				float x = uiCanvas.pixelRect.width * viewportPos.x;
+				float y = uiCanvas.pixelRect.height * viewportPos.y;
 				Vector3 screenPos = new Vector3(x, y, 0);
 				gpIconX.rectTransform.anchoredPosition = screenPos;
 				
