@@ -32,7 +32,6 @@ public class MoveInfo
 
     public override string ToString()
     {
-        var info = "(X: " + gridX + ", Y:" + gridY + ", Immediate: " + isImmediate.ToString() + ")";
-        return info;
+        return "(X: " + gridX + ", Y:" + gridY + ", Immediate: " + isImmediate.ToString() + ")";
     }
 }

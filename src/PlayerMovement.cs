@@ -203,8 +203,7 @@ public class PlayerMovement : MovableCharacter {
 	protected override void Update () {
 		// Get Input
 		if (this.gameManager.getTutorialStatus() || !pauseMovement) {
-			bool didDetectInput = false;
-			didDetectInput = this.getInputTouch();
+			bool didDetectInput = this.getInputTouch();
 
 			if (this.gameManager.getTutorialStatus() && didDetectInput) {
 				// With no queued turn, the tutorial is told the current heading instead.
@@ -495,8 +494,7 @@ public class PlayerMovement : MovableCharacter {
 			if (i > 0) {
 				this.moveList[i] = this.moveList[i-1];
 			} else {
-				MoveInfo tMove = new MoveInfo(gridX, gridY, dir, isImmediate);
-				this.moveList[i] = tMove;
+				this.moveList[i] = new MoveInfo(gridX, gridY, dir, isImmediate);
 			}
 		}
 	}
