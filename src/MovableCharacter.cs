@@ -229,10 +229,10 @@ public class MovableCharacter : MonoBehaviour
 	/// <summary>
 	/// Red marks a blocked centre ray, yellow an open one or a side probe.
 	/// </summary>
-	private void drawRayCastLine( Vector3 fro, Vector3 to, bool isActive )
+	private void drawRayCastLine( Vector3 from, Vector3 to, bool isActive )
 	{
 		Gizmos.color = isActive ? Color.red : Color.yellow;
-		Gizmos.DrawLine( fro, to );
+		Gizmos.DrawLine( from, to );
 	}
 
 	public bool getTraversableFlag( PlayerDirection dir )
@@ -616,9 +616,9 @@ public class MovableCharacter : MonoBehaviour
 		{
 			// The constraint makes the effect follow targetConstraint's position after it spawns.
 			go = MojoHelper.Instance.createGameObjectPrefab( "Prefabs/ParticleEffects/" + prefabName, parent, initPos, true );
-			TransformConstraint to = go.AddComponent<TransformConstraint>();
-			to.target = targetConstraint;
-			to.constrainPosition = true;
+			TransformConstraint constraint = go.AddComponent<TransformConstraint>();
+			constraint.target = targetConstraint;
+			constraint.constrainPosition = true;
 		}
 		else
 		{
@@ -640,9 +640,9 @@ public class MovableCharacter : MonoBehaviour
 		if( targetConstraint != null )
 		{
 			go = MojoHelper.Instance.createGameObjectPrefabFromPool( prefabName, "GamePool", parent, initPos, true );
-			TransformConstraint to = go.AddComponent<TransformConstraint>();
-			to.target = targetConstraint;
-			to.constrainPosition = true;
+			TransformConstraint constraint = go.AddComponent<TransformConstraint>();
+			constraint.target = targetConstraint;
+			constraint.constrainPosition = true;
 		}
 		else
 		{

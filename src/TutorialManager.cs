@@ -112,10 +112,10 @@ public class TutorialManager : MonoBehaviour
         this.gameManager.setTutorialStatus ( true );
         this.gameManager.setFreezeTimeStatus ( this.freezeTime );
         this.initDict ();
-        var canvasGo = GameObject.Find("UI Camera");
-        if (canvasGo != null)
+        var uiCameraGo = GameObject.Find("UI Camera");
+        if (uiCameraGo != null)
         {
-            this.tutorialCanvas.worldCamera = canvasGo.GetComponent<Camera>();
+            this.tutorialCanvas.worldCamera = uiCameraGo.GetComponent<Camera>();
         }
     }
 
