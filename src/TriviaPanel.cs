@@ -229,17 +229,17 @@ public class TriviaPanel : MonoBehaviour
     public void checkForBuggedTriviaChest()
     {
         // Count how many trivias are completed.
-        int triviaCountLeft = 0;
+        int completedTriviaCount = 0;
         for (int i=0; i < this.pdm.securePlayerData.triviaCompleted.Length; i++)
         {
             if (this.pdm.securePlayerData.triviaCompleted [ i ] == true)
             {
-                triviaCountLeft++;
+                completedTriviaCount++;
             }
         }
 
-        // The counter actually counts completed trivias; return while any is still open.
-        if (triviaCountLeft < this.pdm.securePlayerData.triviaCompleted.Length )
+        // Return while any trivia is still open.
+        if (completedTriviaCount < this.pdm.securePlayerData.triviaCompleted.Length )
         {
             return;
         }
@@ -290,12 +290,12 @@ public class TriviaPanel : MonoBehaviour
         // -keysObtained  (this will work out the keys obtained from trivia only)
         totalKeysNeededToUnlockItems = totalKeysNeededToUnlockItems - (int)pdm.securePlayerData.keysObtained;
 
-        var combo = 0;
+        var reopenedCount = 0;
         // If owned keys already cover the need, the difference is zero or negative and no trivia
         // is reopened.
         for (int i=this.pdm.securePlayerData.triviaCompleted.Length-1; i>=0;i--)
         {
-            if (combo < totalKeysNeededToUnlockItems)
+            if (reopenedCount < totalKeysNeededToUnlockItems)
             {
                 this.pdm.securePlayerData.triviaCompleted[i] = false;
             }
@@ -304,7 +304,7 @@ public class TriviaPanel : MonoBehaviour
                 break;
             }
 
-            combo ++;
+            reopenedCount ++;
         }
 
         pdm.savePlayerData ();
