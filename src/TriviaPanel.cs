@@ -108,7 +108,7 @@ public class TriviaPanel : MonoBehaviour
 
         if ( pChar != null ) {
 
-            if ( (Gender) pChar.gender == Gender.MALE ) {
+            if ( pChar.gender == Gender.MALE ) {
                 voClip = AudioManager.Instance.getAudioBank().getRandomGeneralMale ();
             }
             else {
@@ -210,7 +210,7 @@ public class TriviaPanel : MonoBehaviour
     /// </summary>
     private GameObject createTriviaKeyIcon()
     {
-        GameObject newObj = Instantiate(this.triviaIcon.gameObject) as GameObject;
+        GameObject newObj = Instantiate(this.triviaIcon.gameObject);
         newObj.gameObject.transform.SetParent(this.uiRoot);
         newObj.gameObject.transform.localScale = Vector3.one;
         RectTransform rect = newObj.transform as RectTransform;
@@ -434,8 +434,7 @@ public class TriviaPanel : MonoBehaviour
         if (this.chestItem != null && this.pdm.securePlayerData.keysObtained >= this.chestItem.keysNeeded)
         {
 
-            bool isSuccess = this.pdm.unlockChestItem ( this.chestItem );
-            if (isSuccess)
+            if (this.pdm.unlockChestItem ( this.chestItem ))
             {
                 AudioManager.playOneShot ( this.audioBank.sfxTriviaUnlockTreasure );
 
