@@ -291,9 +291,9 @@ public class ResultsPanel : MonoBehaviour {
 
 
 			// Analytics
-			string instantStr3 = (stageNum + 1).ToString();
+			string stageLabel = (stageNum + 1).ToString();
 			if(pm.googleAnalytics != null) {
-				pm.googleAnalytics.LogEvent("Game Over", "Success", instantStr3, totalStarsEarned);
+				pm.googleAnalytics.LogEvent("Game Over", "Success", stageLabel, totalStarsEarned);
 			}
 		}
 		else
@@ -322,9 +322,9 @@ public class ResultsPanel : MonoBehaviour {
 
 
 			// Analytics
-			string instantStr3 = (stageNum + 1).ToString();
+			string stageLabel = (stageNum + 1).ToString();
 			if(pm.googleAnalytics != null) {
-				pm.googleAnalytics.LogEvent("Game Over", "Failed", instantStr3, totalStarsEarned);
+				pm.googleAnalytics.LogEvent("Game Over", "Failed", stageLabel, totalStarsEarned);
 			}
 		}
 
