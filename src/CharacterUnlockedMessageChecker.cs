@@ -43,10 +43,10 @@ public class CharacterUnlockedMessageChecker : MonoBehaviour {
 		// Button index 1 is "View", index 0 is "Close".
 		if(buttonIndex == 1) {
 			//open character album
-			GameObject intermediaryObj = GameObject.Find("albumBtn");
+			GameObject btnAlbum = GameObject.Find("albumBtn");
 			Button albumButton = null;
-			if(intermediaryObj != null) {
-				albumButton = intermediaryObj.GetComponent<Button>();
+			if(btnAlbum != null) {
+				albumButton = btnAlbum.GetComponent<Button>();
 			}
 			showCharacterInfoModal(characterId);
 		}else if(buttonIndex == 0) {
@@ -65,11 +65,11 @@ public class CharacterUnlockedMessageChecker : MonoBehaviour {
 	}
 
 	private void showCharacterInfoModal(int characterId) {
-		GameObject charInfoContent = MenuManager.Instance.getCurrentMenuContentRoot();
-		if(charInfoContent != null) {
-			Transform contentRoot = charInfoContent.transform.FindChild("Scene Root");
-			if(contentRoot != null) {
-				StageMenuManager sceneMgr = contentRoot.gameObject.GetComponent<StageMenuManager>();
+		GameObject contents = MenuManager.Instance.getCurrentMenuContentRoot();
+		if(contents != null) {
+			Transform sceneRoot = contents.transform.FindChild("Scene Root");
+			if(sceneRoot != null) {
+				StageMenuManager sceneMgr = sceneRoot.gameObject.GetComponent<StageMenuManager>();
 				if(sceneMgr) {
 					sceneMgr.dialogAnimator.Play("DialogDimmerFadeIn");
 					// The panel is created under the stage's UI root and given the stage's dimmer
