@@ -108,7 +108,7 @@ public class TriviaPanel : MonoBehaviour
 
         if ( pChar != null ) {
 
-            if ( (Gender) pChar.gender == Gender.MALE ) {
+            if ( pChar.gender == Gender.MALE ) {
                 voClip = AudioManager.Instance.getAudioBank().getRandomGeneralMale ();
             }
             else {
@@ -210,7 +210,7 @@ public class TriviaPanel : MonoBehaviour
     /// </summary>
     private GameObject createTriviaKeyIcon()
     {
-        GameObject newObj = Instantiate(this.triviaIcon.gameObject) as GameObject;
+        GameObject newObj = Instantiate(this.triviaIcon.gameObject);
         newObj.gameObject.transform.SetParent(this.uiRoot);
         newObj.gameObject.transform.localScale = Vector3.one;
         RectTransform rect = newObj.transform as RectTransform;
@@ -229,17 +229,17 @@ public class TriviaPanel : MonoBehaviour
     public void checkForBuggedTriviaChest()
     {
         // Count how many trivias are completed.
-        int triviaCountLeft = 0;
+        int completedTriviaCount = 0;
         for (int i=0; i < this.pdm.securePlayerData.triviaCompleted.Length; i++)
         {
             if (this.pdm.securePlayerData.triviaCompleted [ i ] == true)
             {
-                triviaCountLeft++;
+                completedTriviaCount++;
             }
         }
 
-        // The counter actually counts completed trivias; return while any is still open.
-        if (triviaCountLeft < this.pdm.securePlayerData.triviaCompleted.Length )
+        // Return while any trivia is still open.
+        if (completedTriviaCount < this.pdm.securePlayerData.triviaCompleted.Length )
         {
             return;
         }
@@ -290,12 +290,12 @@ public class TriviaPanel : MonoBehaviour
         // -keysObtained  (this will work out the keys obtained from trivia only)
         totalKeysNeededToUnlockItems = totalKeysNeededToUnlockItems - (int)pdm.securePlayerData.keysObtained;
 
-        var combo = 0;
+        var reopenedCount = 0;
         // If owned keys already cover the need, the difference is zero or negative and no trivia
         // is reopened.
         for (int i=this.pdm.securePlayerData.triviaCompleted.Length-1; i>=0;i--)
         {
-            if (combo < totalKeysNeededToUnlockItems)
+            if (reopenedCount < totalKeysNeededToUnlockItems)
             {
                 this.pdm.securePlayerData.triviaCompleted[i] = false;
             }
@@ -304,7 +304,7 @@ public class TriviaPanel : MonoBehaviour
                 break;
             }
 
-            combo ++;
+            reopenedCount ++;
         }
 
         pdm.savePlayerData ();
@@ -434,8 +434,7 @@ public class TriviaPanel : MonoBehaviour
         if (this.chestItem != null && this.pdm.securePlayerData.keysObtained >= this.chestItem.keysNeeded)
         {
 
-            bool isSuccess = this.pdm.unlockChestItem ( this.chestItem );
-            if (isSuccess)
+            if (this.pdm.unlockChestItem ( this.chestItem ))
             {
                 AudioManager.playOneShot ( this.audioBank.sfxTriviaUnlockTreasure );
 
