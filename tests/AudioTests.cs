@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6: music, sound effects and the sound settings.
+// Music, sound effects and the sound settings.
 public class AudioTests : GameTest {
 	// A settings toggle as the options screen holds it: its value change calls ButtonToggleAudio.OnClick.
 	static Toggle SettingsToggle(ButtonToggleAudio.AudioType type) {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 17: a character's info card and the "New Discovery!" dialog.
+// A character's info card and the "New Discovery!" dialog.
 public class CharacterInfoTests : GameTest {
 	StageMenuManager stage;
 	ButtonCharacterMoreInfo tile4, tile5;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Issue 15: customising the driver's avatar and the carriage in the upgrade menu.
+// Customising the driver's avatar and the carriage in the upgrade menu.
 public class CustomizationTests : GameTest {
 	MenuScene menus;
 	CustomizationMenuManager custom;

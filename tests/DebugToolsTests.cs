@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 20: the debug tools and the data reset.
+// The debug tools and the data reset.
 public class DebugToolsTests : GameTest {
 	// The "datareset" scene holds ResetPreset, which asks for "main".
 	static DebugCoins Tools() {

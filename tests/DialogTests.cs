@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 5: dialogs and the system modal through their prefab views.
+// Dialogs and the system modal through their prefab views.
 public class DialogTests : GameTest {
 	Animator dimmer;
 	GameObject root;

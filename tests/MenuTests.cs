@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 7: title screen, menu navigation with back history, and the back key.
+// Title screen, menu navigation with back history, and the back key.
 public class MenuTests : GameTest {
 	Button playBtn;
 	MenuMessages stageMessages, titleMessages;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: passengers – pick up, mood, drop off, score, combos, the HUD.
+// Passengers – pick up, mood, drop off, score, combos, the HUD.
 public class PassengerTests : GameTest {
 	static AudioBank Bank { get { return AudioManager.Instance.getAudioBank(); } }
 	static List<AudioClip> Played { get { return GameObject.FindGameObjectWithTag("PlayerCamera").GetComponent<AudioSource>().played; } }

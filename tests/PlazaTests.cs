@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 18: the plaza – one wandering character for each unlocked character.
+// The plaza – one wandering character for each unlocked character.
 public class PlazaTests : GameTest {
 	GameObject plaza;
 	BoxCollider2D area;

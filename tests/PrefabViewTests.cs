@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 4: a prefab view the game loads gives its caller the component it expects.
+// A prefab view the game loads gives its caller the component it expects.
 public class PrefabViewTests : GameTest {
 	[Fact]
 	public void AudioBankViewIsBuiltUnderTheAudioManager() {

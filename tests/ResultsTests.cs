@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 12: the results screen – stars, objectives, rewards, retry.
+// The results screen – stars, objectives, rewards, retry.
 public class ResultsTests : GameTest {
 	// Stage 0 (4 passengers; ferry 2, 2 happy, the secret passenger): three happy riders, then the
 	// secret passenger, bound for dropoff 2 off the ring road, rides until their 15 s run out.

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 3: save data and the game's tables.
+// Save data and the game's tables.
 public class SaveDataTests : GameTest {
 	[Fact]
 	public void FreshInstallDefaultsThenSavedProgressIsThereAfterARestart() {

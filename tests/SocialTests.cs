@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 19: Facebook log in / log out, sharing a character, the store button.
+// Facebook log in / log out, sharing a character, the store button.
 public class SocialTests : GameTest {
 	static readonly FacebookMeResult profile = new FacebookMeResult { id = "42", first_name = "Ann", last_name = "Tan", gender = "female" };
 

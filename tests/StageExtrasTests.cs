@@ -4,7 +4,7 @@ using PathologicalGames;
 using UnityEngine;
 using Xunit;
 
-// Issue 11: the stage's other parts – the secret (VIP) passenger, rascals, power-ups, warps, night.
+// The stage's other parts – the secret (VIP) passenger, rascals, power-ups, warps, night.
 public class StageExtrasTests : GameTest {
 	// Runs frames until the counter changes; gives the value just before and just after.
 	static (float, float) Across(Func<int> counter, Func<float> value) {

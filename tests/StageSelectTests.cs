@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 8: choosing a stage in the stage menu, then the "GameLoader" scene loading it.
+// Choosing a stage in the stage menu, then the "GameLoader" scene loading it.
 public class StageSelectTests : GameTest {
 	MenuScene menus;
 	StageMenuManager stageMenu;

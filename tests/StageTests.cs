@@ -2,7 +2,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: play a stage – set-up, intro, driving by swipes, stamina, pause.
+// Playing a stage – set-up, intro, driving by swipes, stamina, pause.
 public class StageTests : GameTest {
 	[Fact]
 	public void SwipeRightDrivesCellByCellToTheWall() {

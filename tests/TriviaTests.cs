@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 14: the trivia chest – a character's question, a key for the right answer, the chest item.
+// The trivia chest – a character's question, a key for the right answer, the chest item.
 public class TriviaTests : GameTest {
 	TriviaManager manager;
 	TriviaPanel panel;

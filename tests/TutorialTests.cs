@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 13: the in-stage tutorial (break points, steps ended by a tap or a swipe) and the menus'
+// The in-stage tutorial (break points, steps ended by a tap or a swipe) and the menus'
 // first-time (FTUE) pointers.
 public class TutorialTests : GameTest {
 	static PlayerData Save { get { return PlayerDataManager.Instance.playerData; } }

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 16: upgrading the rickshaw's stats with coins in the upgrade menu.
+// Upgrading the rickshaw's stats with coins in the upgrade menu.
 public class UpgradeTests : GameTest {
 	readonly Dictionary<UpgradeStat, UpgradePanel> rows = new Dictionary<UpgradeStat, UpgradePanel>();
 	TitleStarPurseLabel purse;
